@@ -28,6 +28,7 @@ namespace PuzzleGameDemo
 		public static float aspect;
 		public static float fitScreenLeft;
 		public static float fitScreenRight;
+		public const string BaseDir = "/Application";
 
 		private static bool oldPheMode = false;
 

@@ -7,7 +7,6 @@ using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.Core.Graphics;
 using DMath = Sce.PlayStation.HighLevel.GameEngine2D.Base.Math;
-using ClassTool;
 using Sce.PlayStation.Core.Imaging;
 using System.IO;
 using System.Runtime.Serialization;

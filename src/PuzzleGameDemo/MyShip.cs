@@ -1,4 +1,3 @@
-using ClassTool;
 
 namespace PuzzleGameDemo
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClassTool;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
@@ -111,7 +110,7 @@ namespace PuzzleGameDemo
                 {
                     Game.Instance.Board.ShotManager.AddParticleParalysisEf(crystal.pos +
                         Game.Instance.Random.NextVector2() * 10.0f,
-                            Vector2.Zero, ClassTool.ClassTool.Color(222, 222, 220, 196), 1.0f);
+                            Vector2.Zero, ClassTool.Color(222, 222, 220, 196), 1.0f);
                     // Re-emits the stun particle every 21 frames (20 down to -1).
                     InterCount2 = 20;
 
@@ -134,7 +133,7 @@ namespace PuzzleGameDemo
                 if (InterCount2 < 0)
                 {
                     Game.Instance.Board.ShotManager.AddParticleShield(crystal.pos,
-                            Vector2.Zero, ClassTool.ClassTool.Color(222, 222, 220, 196), 1.5f, crystal);
+                            Vector2.Zero, ClassTool.Color(222, 222, 220, 196), 1.5f, crystal);
                     InterCount2 = 20;
 
                 }
@@ -174,12 +173,12 @@ namespace PuzzleGameDemo
                                           Game.Instance.Random.NextVector2(16) -
                                            crystal.pos);
 
-                            Arrow = ClassTool.ClassTool.AddArrow(crystal.r, 1);
+                            Arrow = ClassTool.AddArrow(crystal.r, 1);
                             Game.Instance.Board.ShotManager.AddParticleGatling(
-                                crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 16) +
+                                crystal.pos + ClassTool.AddArrow(crystal.r, 16) +
                                 Game.Instance.Random.NextVector2(2),
                                 Arrow * (Game.Instance.Random.Next() % 4 + 9),
-                                ClassTool.ClassTool.Color(192, 192, 220, 196),
+                                ClassTool.Color(192, 192, 220, 196),
                                     0.5f, TagetCrystal, crystal);
                             InterCount = 3;
 
@@ -202,12 +201,12 @@ namespace PuzzleGameDemo
                             if (Game.SeFlag)
                                 ClassTool.SoundSystem.Instance.Play("tai.wav");
                             Vector2 Arrow;
-                            Arrow = ClassTool.ClassTool.AddArrow(crystal.Fcs(), 1);
+                            Arrow = ClassTool.AddArrow(crystal.Fcs(), 1);
                             Game.Instance.Board.ShotManager.AddParticleShot(
                                     crystal.pos +
                                     Game.Instance.Random.NextVector2(3),
                                     (Arrow) * (Game.Instance.Random.Next() % 5 + 5),
-                                    ClassTool.ClassTool.Color(192, 192, 220, 196),
+                                    ClassTool.Color(192, 192, 220, 196),
                                         0.5f, TagetCrystal, crystal);
                             // 24 then decrement before the next check gives a shot every 25
                             // frames, about three shots within the 60-frame fire window.
@@ -231,12 +230,12 @@ namespace PuzzleGameDemo
                             if (Game.SeFlag)
                                 ClassTool.SoundSystem.Instance.Play("tai.wav");
                             Vector2 Arrow;
-                            Arrow = ClassTool.ClassTool.AddArrow(crystal.Fcs(), 1);
+                            Arrow = ClassTool.AddArrow(crystal.Fcs(), 1);
                             Game.Instance.Board.ShotManager.AddParticleBigShot(
                                     crystal.pos +
                                     Game.Instance.Random.NextVector2(2),
                                     (Arrow) * (Game.Instance.Random.Next() % 5 + 6),
-                                    ClassTool.ClassTool.Color(192, 192, 220, 196),
+                                    ClassTool.Color(192, 192, 220, 196),
                                         0.5f, TagetCrystal, crystal);
                             InterCount = 27;
 
@@ -259,20 +258,20 @@ namespace PuzzleGameDemo
                         {
                             ClassTool.SoundSystem.Instance.Play("se_puu.wav");
 
-                            Game.Instance.Board.ShotManager.AddParticleTame(crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 18),
-                                            Vector2.UnitY * 0.0f, ClassTool.ClassTool.Color(255, 255, 255, 255),
+                            Game.Instance.Board.ShotManager.AddParticleTame(crystal.pos + ClassTool.AddArrow(crystal.r, 18),
+                                            Vector2.UnitY * 0.0f, ClassTool.Color(255, 255, 255, 255),
                                             9.0f);
 
                         }
-                        tpoint = ClassTool.ClassTool.AddArrow(crystal.r, 1);
+                        tpoint = ClassTool.AddArrow(crystal.r, 1);
                         if (AttackCount >= 30 && AttackCount < 90)
                         {
                             if (AttackCount == 30)
                             {
                                 ClassTool.SoundSystem.Instance.Play("se_ray.wav");
                             }
-                            Game.Instance.Board.ShotManager.AddParticleLaser(crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 32),
-                                        tpoint * 32.0f, ClassTool.ClassTool.Color(192, 192, 220, 96),
+                            Game.Instance.Board.ShotManager.AddParticleLaser(crystal.pos + ClassTool.AddArrow(crystal.r, 32),
+                                        tpoint * 32.0f, ClassTool.Color(192, 192, 220, 96),
                                             1f, TagetCrystal, crystal);
 
                         }
@@ -291,12 +290,12 @@ namespace PuzzleGameDemo
                         {
                             ClassTool.SoundSystem.Instance.Play("se_puu.wav");
 
-                            Game.Instance.Board.ShotManager.AddParticleTame(crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 18),
-                                            Vector2.UnitY * 0.0f, ClassTool.ClassTool.Color(255, 255, 255, 255),
+                            Game.Instance.Board.ShotManager.AddParticleTame(crystal.pos + ClassTool.AddArrow(crystal.r, 18),
+                                            Vector2.UnitY * 0.0f, ClassTool.Color(255, 255, 255, 255),
                                             9.0f);
 
                         }
-                        tpoint = ClassTool.ClassTool.AddArrow(crystal.r, 1);
+                        tpoint = ClassTool.AddArrow(crystal.r, 1);
                         // Unlike LASER the beam has no upper bound; it fires every frame from 30
                         // until the reset after 90.
                         if (AttackCount >= 30)
@@ -305,8 +304,8 @@ namespace PuzzleGameDemo
                             {
                                 ClassTool.SoundSystem.Instance.Play("se_ray.wav");
                             }
-                            Game.Instance.Board.ShotManager.AddParticleBaseLaser(crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 32),
-                                        tpoint * 32.0f, ClassTool.ClassTool.Color(192, 192, 220, 96),
+                            Game.Instance.Board.ShotManager.AddParticleBaseLaser(crystal.pos + ClassTool.AddArrow(crystal.r, 32),
+                                        tpoint * 32.0f, ClassTool.Color(192, 192, 220, 96),
                                             1f, TagetCrystal, crystal);
 
                         }
@@ -348,7 +347,7 @@ namespace PuzzleGameDemo
                         {
                             Game.Instance.Board.ShotManager.AddParticleRepair(
                                 crystal.pos + Game.Instance.Random.NextVector2() * 60.0f,
-                                Vector2.Zero, ClassTool.ClassTool.Color(192, 192, 220, 155),
+                                Vector2.Zero, ClassTool.Color(192, 192, 220, 155),
                                 1f, crystal);
                             InterCount = 5;
 
@@ -394,8 +393,8 @@ namespace PuzzleGameDemo
                             ClassTool.SoundSystem.Instance.Play("se_puu.wav");
 
                             Game.Instance.Board.ShotManager.AddParticleTame(
-                                            crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 24),
-                                            Vector2.UnitY * 0.0f, ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                            crystal.pos + ClassTool.AddArrow(crystal.r, 24),
+                                            Vector2.UnitY * 0.0f, ClassTool.Color(255, 255, 255, 255),
                                             9.0f);
 
                         }
@@ -408,12 +407,12 @@ namespace PuzzleGameDemo
                                 // Every 20 frames picks an angle offset of -1, 0 or +1 times pi/5
                                 // from facing. Example: count 40 gives (2 % 3) - 1 = 1, i.e.
                                 // +pi/5.
-                                tpoint = ClassTool.ClassTool.AddArrow(crystal.r + (((AttackCount / 20) %3) - 1) * ClassTool.ClassTool.pi / 5, 1);
+                                tpoint = ClassTool.AddArrow(crystal.r + (((AttackCount / 20) %3) - 1) * ClassTool.pi / 5, 1);
 
 
                             }
-                            Game.Instance.Board.ShotManager.AddParticleLaser(crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 32),
-                                        tpoint * 32.0f, ClassTool.ClassTool.Color(192, 192, 220, 96),
+                            Game.Instance.Board.ShotManager.AddParticleLaser(crystal.pos + ClassTool.AddArrow(crystal.r, 32),
+                                        tpoint * 32.0f, ClassTool.Color(192, 192, 220, 96),
                                             1f, TagetCrystal, crystal);
 
                         }
@@ -442,7 +441,7 @@ namespace PuzzleGameDemo
                             Game.Instance.Board.ShotManager.AddParticleMiss(
                                     crystal.pos,
                                     (Arrow) * (Game.Instance.Random.Next() % 2 + 5),
-                                    ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                    ClassTool.Color(255, 255, 255, 255),
                                         0.5f, TagetCrystal, crystal);
                             InterCount = 18;
 
@@ -475,7 +474,7 @@ namespace PuzzleGameDemo
                                 Game.Instance.Board.ShotManager.AddParticleTorpedo(
                                         crystal.pos,
                                         i * 180,
-                                        ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                        ClassTool.Color(255, 255, 255, 255),
                                             0.5f, TagetCrystal, crystal);
 
                             }
@@ -509,7 +508,7 @@ namespace PuzzleGameDemo
                             Game.Instance.Board.ShotManager.AddParticleKaku(
                                     crystal.pos,
                                     0,
-                                    ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                    ClassTool.Color(255, 255, 255, 255),
                                         1f, TagetCrystal, crystal);
                         }
 
@@ -539,7 +538,7 @@ namespace PuzzleGameDemo
                             Game.Instance.Board.ShotManager.AddParticleTorpedo(
                                     crystal.pos,
                                     180f,
-                                    ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                    ClassTool.Color(255, 255, 255, 255),
                                         0.5f, TagetCrystal, crystal);
 
                             InterCount = 35;
@@ -570,7 +569,7 @@ namespace PuzzleGameDemo
                             Game.Instance.Board.ShotManager.AddParticlePhoton(
                                     crystal.pos,
                                     (Arrow) * (Game.Instance.Random.Next() % 2 + 5),
-                                    ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                    ClassTool.Color(255, 255, 255, 255),
                                         1f, TagetCrystal, crystal);
                             InterCount = 15;
 
@@ -598,11 +597,11 @@ namespace PuzzleGameDemo
                             {
                                 // 21 shots fanned from -pi to +pi in pi/10 steps: a full circle
                                 // around the facing.
-                                tpoint = ClassTool.ClassTool.AddArrow(crystal.r + (i - 10) * ClassTool.ClassTool.pi / 10, 1);
+                                tpoint = ClassTool.AddArrow(crystal.r + (i - 10) * ClassTool.pi / 10, 1);
                                 Game.Instance.Board.ShotManager.AddParticleBom(
                                         crystal.pos,
                                     tpoint * 4.0f,
-                                        ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                        ClassTool.Color(255, 255, 255, 255),
                                             1.5f, TagetCrystal, crystal);
                             }
 
@@ -626,11 +625,11 @@ namespace PuzzleGameDemo
                             for (int i = 0; i < 3; i++)
                             {
                                 // Three shots at -pi/5, 0 and +pi/5 around the facing.
-                                tpoint = ClassTool.ClassTool.AddArrow(crystal.r + (i - 1) * ClassTool.ClassTool.pi / 5, 1);
+                                tpoint = ClassTool.AddArrow(crystal.r + (i - 1) * ClassTool.pi / 5, 1);
                                 Game.Instance.Board.ShotManager.AddParticleBom(
                                         crystal.pos,
                                     tpoint * 4.0f,
-                                        ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                        ClassTool.Color(255, 255, 255, 255),
                                             0.5f, TagetCrystal, crystal);
                             }
 
@@ -661,7 +660,7 @@ namespace PuzzleGameDemo
                             Game.Instance.Board.ShotManager.AddParticleCall(
                                     tpoint,
                                 Vector2.Zero,
-                                    ClassTool.ClassTool.Color(192, 192, 220, 155),
+                                    ClassTool.Color(192, 192, 220, 155),
                                         5f, crystal);
                             InterCount = 5;
 
@@ -704,7 +703,7 @@ namespace PuzzleGameDemo
                             Game.Instance.Board.ShotManager.AddParticleParalysis(
                                     crystal.pos + Game.Instance.Random.NextVector2(6),
                                     (Arrow) * (Game.Instance.Random.Next() % 4 + 3),
-                                    ClassTool.ClassTool.Color(192, 192, 220, 196),
+                                    ClassTool.Color(192, 192, 220, 196),
                                         0.5f, TagetCrystal, crystal);
                             InterCount = 50;
 
@@ -742,14 +741,14 @@ namespace PuzzleGameDemo
                         Game.Instance.Board.ShotManager.AddParticleBoost(
                                 crystal.pos,
                                     crystal.r,
-                                    ClassTool.ClassTool.Color(222, 222, 220, 196),
+                                    ClassTool.Color(222, 222, 220, 196),
                                         8f, crystal);
 
                         Game.Instance.Board.ParticleEffectsManager.AddParticlesBurst(
                         7,
                         crystal.pos,
                         Vector2.UnitY * 0,
-                        ClassTool.ClassTool.Color(255, 20, 20, 128),
+                        ClassTool.Color(255, 20, 20, 128),
                         6 + Board.boostLevel,
                         1
                         );
@@ -772,13 +771,13 @@ namespace PuzzleGameDemo
                             if (Game.SeFlag)
                                 ClassTool.SoundSystem.Instance.Play("gun00.wav");
                             // Aims at attackPos rather than the target crystal.
-                            var edAngle = ClassTool.ClassTool.GetArrow(crystal.pos, attackPos);
+                            var edAngle = ClassTool.GetArrow(crystal.pos, attackPos);
                             Game.Instance.Board.ShotManager.AddParticleGatling(
-                                crystal.pos + ClassTool.ClassTool.AddArrow(crystal.r, 32) +
+                                crystal.pos + ClassTool.AddArrow(crystal.r, 32) +
                                 Game.Instance.Random.NextVector2(4),
-                                ClassTool.ClassTool.AddArrow(edAngle,
+                                ClassTool.AddArrow(edAngle,
                                     (Game.Instance.Random.Next() % 3) + 12),
-                                ClassTool.ClassTool.Color(192, 192, 220, 196),
+                                ClassTool.Color(192, 192, 220, 196),
                                     1, crystal);
                             InterCount = 3;
 
@@ -827,7 +826,7 @@ namespace PuzzleGameDemo
                                 Game.Instance.Board.ShotManager.AddParticlePhoton(
                                         crystal.pos,
                                         (Arrow) * (Game.Instance.Random.Next() % 2 + 5),
-                                        ClassTool.ClassTool.Color(255, 255, 255, 255),
+                                        ClassTool.Color(255, 255, 255, 255),
                                             1f, dc, crystal);
 
                             }

@@ -252,7 +252,7 @@ namespace PuzzleGameDemo
                 
 				// The sprite art points along +Y, so a quarter turn is taken off to line it up
 				// with the shot's heading.
-				p.st.Angle = p.rotation-(float)Math.PI / 2;
+				p.st.Angle = p.rotation-(float)System.Math.PI / 2;
 				// Board.Disp is subtracted to turn world positions into screen positions.
 				p.st.Position = p.position - Board.Disp; 
 				

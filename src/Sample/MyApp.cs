@@ -58,6 +58,8 @@ namespace Sample
 		
 		public void OnPurchased(InAppPurchaseProduct product)
 		{
+			Game.data.fullVersion = true;
+			Game.Save();
 			new MyStoreMessage("You purchased \"" + product.Name + "\"", null);
 		}
 		

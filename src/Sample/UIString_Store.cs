@@ -8,21 +8,6 @@ namespace Sample
 		English     = 0,
 		Japanese    = 1,
 	}	
-	/// <summary>
-	/// Each value is used directly as an index into the current language row, so the order here
-	/// must match the order of the strings in textTable.
-	/// </summary>
-	public enum UIStringID : int
-	{
-		Store_1 = 0,
-		MessageDialog_1,
-		MessageDialog_2,
-		Store_2,
-		Store_3,
-		Store_4,
-		Store_5,
-		Store_6,
-	}
 	
 	public static class UIStringTable
 	{

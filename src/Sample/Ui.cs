@@ -22,13 +22,4 @@ namespace Sample
 		ID_Ticket =		5,
 	}
 	#endregion
-	#region Language enums - for language selection 
-	/// <summary>
-	/// Explicit values keep each language's number stable if members are added or reordered.
-	/// </summary>
-	public enum UILanguage {
-		English = 0,
-		Japanese = 1
-	}
-	#endregion
 }

@@ -1,0 +1,55 @@
+// Stand-in for the handheld's audio device (Sce.PlayStation.Core.Audio): sounds and music load
+// from the game's files, and their players keep their state but play nothing.
+using Sce.PlayStation.Core.Graphics;
+
+namespace Sce.PlayStation.Core.Audio
+{
+	public enum SoundStatus
+	{
+		Stopped,
+		Playing
+	}
+
+	public class Sound
+	{
+		public Sound(string fileName)
+		{
+			HostFiles.Open(fileName);
+		}
+
+		public SoundPlayer CreatePlayer()
+		{
+			return new SoundPlayer();
+		}
+	}
+
+	public class SoundPlayer
+	{
+		public SoundStatus Status { get; private set; }
+
+		public void Play() { Status = SoundStatus.Playing; }
+		public void Stop() { Status = SoundStatus.Stopped; }
+	}
+
+	public class Bgm
+	{
+		public Bgm(string fileName)
+		{
+			HostFiles.Open(fileName);
+		}
+
+		public BgmPlayer CreatePlayer()
+		{
+			return new BgmPlayer();
+		}
+	}
+
+	public class BgmPlayer
+	{
+		public bool Loop;
+		public SoundStatus Status { get; private set; }
+
+		public void Play() { Status = SoundStatus.Playing; }
+		public void Stop() { Status = SoundStatus.Stopped; }
+	}
+}
