@@ -1248,9 +1248,9 @@ namespace PuzzleGameDemo
 				sequence.Add (new CallFunc (() => {
 					int sabun = 0;
 					if (type == 0) {
-						// Score is enemy damage minus own damage plus stage No * 100, floored at
-						// 0. The text shown displays (No + 1) * 100 as the bonus.
-						sabun = amy [1].Songai - amy [0].Songai + Game.Instance.Map.SelectStage.No * 100;
+						// Score is enemy damage minus own damage plus the bonus of (No + 1) * 100
+						// that the text shows, floored at 0.
+						sabun = amy [1].Songai - amy [0].Songai + (Game.Instance.Map.SelectStage.No + 1) * 100;
 						if (sabun < 0)
 							sabun = 0;
 						Game.Instance.Map.ShowMessage (Game.msg [62 + type, Game.Lang] + " +" + amy [1].Songai + " " + Game.msg [47, Game.Lang] + " -" + amy [0].Songai + " +" + Game.msg [70, Game.Lang] + ((Game.Instance.Map.SelectStage.No + 1) * 100) + System.Environment.NewLine + " =" + (sabun));
