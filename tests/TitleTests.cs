@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.UI;
 using Xunit;
@@ -48,6 +49,34 @@ namespace PuzzleGameDemo.Tests
 				Console.SetOut(console);
 			}
 			Assert.Contains("http://games.example/psp.html", output.ToString());
+		}
+	
+		[Fact]
+		public void AJapaneseMachineGetsTheJapaneseTexts()
+		{
+			string lang = Environment.GetEnvironmentVariable("LANG");
+			Environment.SetEnvironmentVariable("LANG", "ja_JP.UTF-8");
+			try {
+				GameHost.NewGame();
+				Assert.Contains(Game.Instance.TitleScene.Children.OfType<Sce.PlayStation.HighLevel.GameEngine2D.Label>(), l => l.Text == "チュートリアル");
+				Assert.Equal("購入", Sample.UIStringTable.Get(Sample.UIStringID.ID_Purchase));
+				GameHost.TapWorld(352, 160);
+				GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
+				GameHost.Frame();
+				Assert.Equal("ポイント:1000", Game.Instance.Map.ScoreLabel.Text);
+			} finally {
+				Environment.SetEnvironmentVariable("LANG", lang);
+			}
+		}
+
+		[Fact]
+		public void ButtonScoreHandsTheFramesToTheScoreboard()
+		{
+			GameHost.NewGame();
+			Game.Instance.buttonScore(0);
+			GameHost.Frames(10);
+			Assert.True(AppMain.scoreMode);
+			Assert.IsType<ScoreboardSample.Scoreboard>(UISystem.CurrentScene);
 		}
 	}
 }
