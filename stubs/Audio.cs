@@ -1,15 +1,9 @@
 // Stand-in for the handheld's audio device (Sce.PlayStation.Core.Audio): sounds and music load
-// from the game's files, and their players keep their state but play nothing.
+// from the game's files, and their players play nothing.
 using Sce.PlayStation.Core.Graphics;
 
 namespace Sce.PlayStation.Core.Audio
 {
-	public enum SoundStatus
-	{
-		Stopped,
-		Playing
-	}
-
 	public class Sound
 	{
 		public Sound(string fileName)
@@ -25,10 +19,7 @@ namespace Sce.PlayStation.Core.Audio
 
 	public class SoundPlayer
 	{
-		public SoundStatus Status { get; private set; }
-
-		public void Play() { Status = SoundStatus.Playing; }
-		public void Stop() { Status = SoundStatus.Stopped; }
+		public void Play() { }
 	}
 
 	public class Bgm
@@ -47,9 +38,8 @@ namespace Sce.PlayStation.Core.Audio
 	public class BgmPlayer
 	{
 		public bool Loop;
-		public SoundStatus Status { get; private set; }
 
-		public void Play() { Status = SoundStatus.Playing; }
-		public void Stop() { Status = SoundStatus.Stopped; }
+		public void Play() { }
+		public void Stop() { }
 	}
 }

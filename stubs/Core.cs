@@ -58,7 +58,6 @@ namespace Sce.PlayStation.Core
 		public bool Equals(Vector2 other) { return this == other; }
 		public override bool Equals(object obj) { return obj is Vector2 && this == (Vector2)obj; }
 		public override int GetHashCode() { return HashCode.Combine(X, Y); }
-		public override string ToString() { return "(" + X + "," + Y + ")"; }
 	}
 
 	public struct Vector2i

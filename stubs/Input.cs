@@ -8,7 +8,6 @@ namespace Sce.PlayStation.Core.Input
 {
 	public enum TouchStatus
 	{
-		None,
 		Down,
 		Up,
 		Move
@@ -19,7 +18,6 @@ namespace Sce.PlayStation.Core.Input
 	/// </summary>
 	public struct TouchData
 	{
-		public int ID;
 		public TouchStatus Status;
 		public float X;
 		public float Y;
@@ -78,7 +76,7 @@ namespace Sce.PlayStation.Core.Input
 			} else {
 				return;
 			}
-			Touch.Sampled.Add(new TouchData { ID = 0, Status = status, X = x / 960f - 0.5f, Y = y / 544f - 0.5f });
+			Touch.Sampled.Add(new TouchData { Status = status, X = x / 960f - 0.5f, Y = y / 544f - 0.5f });
 		}
 	}
 

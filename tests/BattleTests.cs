@@ -14,9 +14,7 @@ namespace PuzzleGameDemo.Tests
 		/// </summary>
 		public static void StartBattle(int stage)
 		{
-			GameHost.NewGame();
-			GameHost.TapWorld(352, 160);
-			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
+			GameHost.NewGameOnMap();
 			Stage s = Map.Stages[stage];
 			GameHost.TapWorld(s.Sprite.Position.X, s.Sprite.Position.Y);
 			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.GameScene);

@@ -20,11 +20,30 @@ namespace PuzzleGameDemo.Tests
 		/// </summary>
 		public static void NewGame()
 		{
+			ClearSave();
+			Start();
+		}
+
+		/// <summary>
+		/// An empty save and a store that holds no ticket.
+		/// </summary>
+		public static void ClearSave()
+		{
 			if (File.Exists(SaveFile)) {
 				File.Delete(SaveFile);
 			}
 			InAppPurchase.Reset();
-			Start();
+		}
+
+		/// <summary>
+		/// A new game, then START on the title, until the map is current and has run a frame.
+		/// </summary>
+		public static void NewGameOnMap()
+		{
+			NewGame();
+			TapWorld(352, 160);
+			RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
+			Frame();
 		}
 
 		/// <summary>

@@ -9,14 +9,6 @@ namespace PuzzleGameDemo.Tests
 	{
 		static Map Map { get { return Game.Instance.Map; } }
 
-		static void StartMap()
-		{
-			GameHost.NewGame();
-			GameHost.TapWorld(352, 160);
-			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
-			GameHost.Frame();
-		}
-
 		static string[] Labels()
 		{
 			return Map.Children.OfType<Label>().Where(l => l.Visible).Select(l => l.Text).ToArray();
@@ -30,7 +22,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void MapShowsTwentyStagesAndThePointsOfAnEmptySave()
 		{
-			StartMap();
+			GameHost.NewGameOnMap();
 			Assert.Equal(20, Map.Stages.Count(s => s.Sprite.Visible));
 			Assert.Equal("POINT:1000", Map.ScoreLabel.Text);
 			GameHost.TapWorld(864, 64);
@@ -40,7 +32,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void GivingUpAsksAgainThenResetsAndGoesToTheTitle()
 		{
-			StartMap();
+			GameHost.NewGameOnMap();
 			Game.data.score = 1500;
 			Map.Stages[3].Type = 0;
 			GameHost.TapWorld(672, 64);
@@ -59,7 +51,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void ALockedStageAsksForTheFullVersion()
 		{
-			StartMap();
+			GameHost.NewGameOnMap();
 			TapStage(7);
 			Assert.Equal("PLEASE BUY THE FULL VERSION", Map.NameLabel.Text);
 			Assert.Contains("GO STORE", Labels());
@@ -72,7 +64,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void AnEmptyDeckAsksForAUnit()
 		{
-			StartMap();
+			GameHost.NewGameOnMap();
 			Shop.MyShipList = new List<MyShip> { null, null, null, null, null, null };
 			TapStage(0);
 			Assert.Equal("SET A UNIT", Map.NameLabel.Text);
@@ -82,7 +74,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void AnOpenStageStartsItsBattle()
 		{
-			StartMap();
+			GameHost.NewGameOnMap();
 			TapStage(2);
 			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.GameScene);
 			Assert.Same(Map.Stages[2], Map.SelectStage);
@@ -91,7 +83,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void WhereATitleButtonStoodTheMapDoesNothing()
 		{
-			StartMap();
+			GameHost.NewGameOnMap();
 			GameHost.TapWorld(352, 160);
 			GameHost.Frames(100);
 			Assert.Same(Game.Instance.MapScene, Director.Instance.CurrentScene);

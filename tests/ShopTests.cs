@@ -10,9 +10,7 @@ namespace PuzzleGameDemo.Tests
 
 		static void StartShop()
 		{
-			GameHost.NewGame();
-			GameHost.TapWorld(352, 160);
-			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
+			GameHost.NewGameOnMap();
 			GameHost.TapWorld(864, 64);
 			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.ShopScene);
 			GameHost.Frame();
