@@ -9,17 +9,6 @@ namespace PuzzleGameDemo.Tests
 	{
 		static Board Board { get { return Game.Instance.Board; } }
 
-		/// <summary>
-		/// From the title to the battle of a stage.
-		/// </summary>
-		public static void StartBattle(int stage)
-		{
-			GameHost.NewGameOnMap();
-			Stage s = Map.Stages[stage];
-			GameHost.TapWorld(s.Sprite.Position.X, s.Sprite.Position.Y);
-			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.GameScene);
-		}
-
 		static int Units(int side, int ship)
 		{
 			return Board.Crystals.Count(c => c.life > 0 && c.Type == side && c.Ship.No == ship);
@@ -28,7 +17,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void AFlickLaunchesTheUnitAlongTheDragAndTheComputerPlaysBack()
 		{
-			StartBattle(0);
+			GameHost.StartBattle(0);
 			GameHost.RunUntil(() => Board.amy[0].Gold >= 1);
 			Assert.Equal("RESOURCES 1", Board.ScoreLabel[0].Text);
 			GameHost.Drag(63, 308, 263, 308);
@@ -42,7 +31,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void ResourcesGrowByOneEveryEightyFrames()
 		{
-			StartBattle(0);
+			GameHost.StartBattle(0);
 			GameHost.RunUntil(() => Board.amy[0].Gold == 1);
 			GameHost.Frames(79);
 			Assert.Equal(1, Board.amy[0].Gold);
@@ -53,7 +42,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void WorkersMineRocksForResources()
 		{
-			StartBattle(0);
+			GameHost.StartBattle(0);
 			Crystal rock = null;
 			GameHost.RunUntil(() => (rock = Board.Crystals.FirstOrDefault(c => c.life > 0 && c.Type == 2)) != null);
 			Board.amy[0].Gold = 1;
@@ -67,7 +56,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void VictoryTakesTheStageScoresSavesAndShowsTheResultOnTheMap()
 		{
-			StartBattle(2);
+			GameHost.StartBattle(2);
 			GameHost.Frames(100);
 			Board.amy[1].Songai = 300;
 			Board.amy[0].Songai = 50;
@@ -87,7 +76,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void DefeatShowsTheResultOnTheMap()
 		{
-			StartBattle(0);
+			GameHost.StartBattle(0);
 			GameHost.Frames(100);
 			Board.amy[0].tagetCrystal.AddLife(-100000);
 			GameHost.Frame();
@@ -100,7 +89,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void PauseOffersResumeAndEscapeToTheMap()
 		{
-			StartBattle(0);
+			GameHost.StartBattle(0);
 			GameHost.Frames(100);
 			GameHost.TapWorld(96, 512);
 			Assert.True(Board.Message.Visible);

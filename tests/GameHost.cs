@@ -63,6 +63,17 @@ namespace PuzzleGameDemo.Tests
 			RunUntil(() => Director.Instance.CurrentScene == Game.Instance.TitleScene);
 		}
 
+		/// <summary>
+		/// From the title to the battle of a stage.
+		/// </summary>
+		public static void StartBattle(int stage)
+		{
+			NewGameOnMap();
+			Stage s = Map.Stages[stage];
+			TapWorld(s.Sprite.Position.X, s.Sprite.Position.Y);
+			RunUntil(() => Director.Instance.CurrentScene == Game.Instance.GameScene);
+		}
+
 		public static void Frame()
 		{
 			SystemEvents.CheckEvents();

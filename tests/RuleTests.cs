@@ -28,7 +28,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void AUnitTheSideCannotAffordDoesNotLaunch()
 		{
-			BattleTests.StartBattle(0);
+			GameHost.StartBattle(0);
 			GameHost.RunUntil(() => Board.amy[0].Gold == 1);
 			GameHost.Drag(214, 392, 414, 392);
 			Assert.Equal(1, Units(0));
@@ -42,7 +42,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void ASideStopsAtItsUnitCap()
 		{
-			BattleTests.StartBattle(0);
+			GameHost.StartBattle(0);
 			int cap = (64 - 2 - Map.Stages[0].Iwa) / 2;
 			while (Units(0) < cap - 1) {
 				Spawn(0, 0);
@@ -59,7 +59,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void ArmourTakesOffDamageDownToOneAndAShieldStopsIt()
 		{
-			BattleTests.StartBattle(0);
+			GameHost.StartBattle(0);
 			Crystal c = Spawn(1, 2);
 			int life = c.life;
 			c.AddLife(-10);
@@ -74,7 +74,7 @@ namespace PuzzleGameDemo.Tests
 		[Fact]
 		public void AKillPaysAFifthOfTheCostToTheOtherSideAndRocksPayNothing()
 		{
-			BattleTests.StartBattle(0);
+			GameHost.StartBattle(0);
 			Board.amy[0].Gold = 0;
 			Board.amy[1].Gold = 0;
 			Spawn(1, 2).AddLife(-100000);
