@@ -33,6 +33,9 @@ namespace PuzzleGameDemo.Tests
 			GameHost.Drag(214, 392, 414, 392);
 			Assert.Equal(1, Units(0));
 			Assert.Equal(1, Board.amy[0].Gold);
+			Board.amy[0].Gold = 4;
+			Board.CLoad(0, 0);
+			Assert.Equal(1, Units(0));
 			Board.amy[0].Gold = 5;
 			Board.CLoad(0, 0);
 			Assert.Equal(2, Units(0));

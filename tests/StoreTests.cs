@@ -9,13 +9,16 @@ namespace PuzzleGameDemo.Tests
 	public class StoreTests
 	{
 		/// <summary>
-		/// STORE on the title, Start, then a check of the one product and Purchase.
+		/// STORE on the title and Start; Purchase with no row checked does nothing; then a check
+		/// of the one product and Purchase.
 		/// </summary>
 		static void Purchase()
 		{
 			GameHost.TapWorld(608, 160);
 			GameHost.Tap(427, 388);
 			Assert.IsType<Sample.MyStore>(UISystem.CurrentScene);
+			GameHost.Tap(297, 488);
+			Assert.Empty(UISystem.Dialogs);
 			GameHost.Tap(68, 145);
 			GameHost.Tap(297, 488);
 		}
