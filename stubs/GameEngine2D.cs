@@ -279,7 +279,7 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 	{
 		protected Vector2 start;
 		protected Vector2 end;
-		Vector2 scale;
+		protected Vector2 scale;
 
 		public ScaleTo(Vector2 scale, float duration)
 		{
@@ -301,17 +301,14 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 
 	public class ScaleBy : ScaleTo
 	{
-		Vector2 factor;
-
 		public ScaleBy(Vector2 factor, float duration) : base(factor, duration)
 		{
-			this.factor = factor;
 		}
 
 		protected override void Begin()
 		{
 			start = Target.Scale;
-			end = start * factor;
+			end = start * scale;
 		}
 	}
 
