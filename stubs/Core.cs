@@ -4,7 +4,7 @@ using System;
 
 namespace Sce.PlayStation.Core
 {
-	public struct Vector2 : IEquatable<Vector2>
+	public struct Vector2
 	{
 		public float X;
 		public float Y;
@@ -50,12 +50,10 @@ namespace Sce.PlayStation.Core
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
 		public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
 		public static Vector2 operator *(Vector2 a, float f) { return new Vector2(a.X * f, a.Y * f); }
-		public static Vector2 operator *(float f, Vector2 a) { return a * f; }
 		public static Vector2 operator /(Vector2 a, float f) { return new Vector2(a.X / f, a.Y / f); }
 		public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
-		public bool Equals(Vector2 other) { return this == other; }
 		public override bool Equals(object obj) { return obj is Vector2 && this == (Vector2)obj; }
 		public override int GetHashCode() { return HashCode.Combine(X, Y); }
 	}

@@ -104,7 +104,7 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 		/// <summary>
 		/// Each Update advances this fixed step.
 		/// </summary>
-		public const float FrameTime = 1f / 60f;
+		internal const float FrameTime = 1f / 60f;
 
 		internal List<ActionBase> Actions = new List<ActionBase>();
 
@@ -404,13 +404,11 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 
 	public class SpriteTile : SpriteBase
 	{
-		public TextureInfo TextureInfo;
 		public Vector2i TileIndex2D;
 		public TRS Quad = new TRS { S = Vector2.One };
 
 		public SpriteTile(TextureInfo textureInfo)
 		{
-			TextureInfo = textureInfo;
 		}
 
 		public void CenterSprite()
@@ -421,11 +419,8 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 
 	public class SpriteList : SpriteBase
 	{
-		public TextureInfo TextureInfo;
-
 		public SpriteList(TextureInfo textureInfo)
 		{
-			TextureInfo = textureInfo;
 		}
 	}
 

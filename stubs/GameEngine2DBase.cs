@@ -1,6 +1,6 @@
 // Stand-in for the 2D engine's base types (Sce.PlayStation.HighLevel.GameEngine2D.Base): the
 // camera, easing maths, textures and font maps, the touch helper and random helpers. The
-// camera and the maths compute for real; textures and font maps only keep what made them.
+// camera and the maths compute for real; textures and font maps keep nothing.
 using System;
 using System.Collections.Generic;
 using Sce.PlayStation.Core;
@@ -81,28 +81,19 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D.Base
 
 	public class TextureInfo
 	{
-		public Texture2D Texture;
-		public Vector2i NumTiles;
-
 		public TextureInfo(Texture2D texture, Vector2i numTiles)
 		{
-			Texture = texture;
-			NumTiles = numTiles;
 		}
 	}
 
 	public class FontMap
 	{
-		public Font Font;
-
 		public FontMap(Font font, int fontMapSize)
 		{
-			Font = font;
 		}
 
 		public FontMap(Font font, string characters, int fontMapSize)
 		{
-			Font = font;
 		}
 	}
 

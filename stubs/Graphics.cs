@@ -38,8 +38,6 @@ namespace Sce.PlayStation.Core.Graphics
 
 	public class Texture2D
 	{
-		public byte[] Pixels;
-
 		public Texture2D(string fileName, bool mipmap)
 		{
 			HostFiles.Open(fileName);
@@ -47,12 +45,10 @@ namespace Sce.PlayStation.Core.Graphics
 
 		public Texture2D(int width, int height, bool mipmap, PixelFormat format)
 		{
-			Pixels = new byte[width * height * 4];
 		}
 
 		public void SetPixels(int level, byte[] pixels)
 		{
-			Pixels = pixels;
 		}
 	}
 
@@ -60,7 +56,7 @@ namespace Sce.PlayStation.Core.Graphics
 	/// The host's file system: /Application is the game's own folder, and /Documents is a
 	/// writable folder that the host makes before the game runs.
 	/// </summary>
-	public static class HostFiles
+	internal static class HostFiles
 	{
 		public const string Documents = "/Documents";
 

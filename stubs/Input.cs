@@ -34,49 +34,56 @@ namespace Sce.PlayStation.Core.Input
 	}
 
 	/// <summary>
-	/// The one finger of the stand-in panel, in pixels of the 960x544 screen, x from the left
-	/// and y from the top. The panel reports Down on the first frame, Move while the finger is
-	/// held, Up on the frame after it is lifted, and then nothing.
+	/// The fingers of the stand-in panel, in pixels of the 960x544 screen, x from the left and y
+	/// from the top; finger 0 unless a finger is named. Each finger reports Down on its first
+	/// frame, Move while it is held, Up on the frame after it is lifted, and then nothing; the
+	/// frame's list holds them in the order of their numbers.
 	/// </summary>
 	public static class TouchPanel
 	{
-		static bool held;
-		static bool reported;
-		static float x;
-		static float y;
-
-		public static void Down(float px, float py)
+		class Finger
 		{
-			held = true;
-			reported = false;
-			Move(px, py);
+			public bool held;
+			public bool reported;
+			public float x;
+			public float y;
 		}
 
-		public static void Move(float px, float py)
+		static SortedDictionary<int, Finger> fingers = new SortedDictionary<int, Finger>();
+
+		public static void Down(float px, float py, int finger = 0)
 		{
-			x = px;
-			y = py;
+			fingers[finger] = new Finger { held = true };
+			Move(px, py, finger);
 		}
 
-		public static void Up()
+		public static void Move(float px, float py, int finger = 0)
 		{
-			held = false;
+			fingers[finger].x = px;
+			fingers[finger].y = py;
+		}
+
+		public static void Up(int finger = 0)
+		{
+			fingers[finger].held = false;
 		}
 
 		internal static void Sample()
 		{
 			Touch.Sampled.Clear();
-			TouchStatus status;
-			if (held) {
-				status = reported ? TouchStatus.Move : TouchStatus.Down;
-				reported = true;
-			} else if (reported) {
-				status = TouchStatus.Up;
-				reported = false;
-			} else {
-				return;
+			foreach (Finger f in fingers.Values) {
+				TouchStatus status;
+				if (f.held) {
+					status = f.reported ? TouchStatus.Move : TouchStatus.Down;
+					f.reported = true;
+				} else if (f.reported) {
+					status = TouchStatus.Up;
+					f.reported = false;
+				} else {
+					continue;
+				}
+				Touch.Sampled.Add(new TouchData { Status = status, X = f.x / 960f - 0.5f, Y = f.y / 544f - 0.5f });
 			}
-			Touch.Sampled.Add(new TouchData { Status = status, X = x / 960f - 0.5f, Y = y / 544f - 0.5f });
 		}
 	}
 

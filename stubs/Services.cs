@@ -14,7 +14,6 @@ namespace Sce.PlayStation.Core.Services
 
 	public class InAppPurchaseProduct
 	{
-		public string Label;
 		public string Name;
 		public string Price;
 		public bool Consumable;
@@ -42,10 +41,10 @@ namespace Sce.PlayStation.Core.Services
 					products = new List<InAppPurchaseProduct>();
 					foreach (string line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "store.tsv"))) {
 						string[] part = line.Split('\t');
-						if (line.StartsWith("#") || part.Length < 4) {
+						if (line.StartsWith("#") || part.Length < 3) {
 							continue;
 						}
-						products.Add(new InAppPurchaseProduct { Label = part[0], Name = part[1], Price = part[2], Consumable = part[3] == "true" });
+						products.Add(new InAppPurchaseProduct { Name = part[0], Price = part[1], Consumable = part[2] == "true" });
 					}
 				}
 				return products;

@@ -122,17 +122,8 @@ namespace Sce.PlayStation.HighLevel.UI
 
 	public struct UIColor
 	{
-		public float R;
-		public float G;
-		public float B;
-		public float A;
-
 		public UIColor(float r, float g, float b, float a)
 		{
-			R = r;
-			G = g;
-			B = b;
-			A = a;
 		}
 	}
 
@@ -316,13 +307,11 @@ namespace Sce.PlayStation.HighLevel.UI
 	public class Effect
 	{
 		public Widget Widget;
-
-		public virtual void Start() { }
 	}
 
 	public class FadeInEffect : Effect
 	{
-		public override void Start()
+		public void Start()
 		{
 			Widget.Visible = true;
 		}

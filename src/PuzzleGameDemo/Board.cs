@@ -1764,7 +1764,7 @@ namespace PuzzleGameDemo
 						RightIsTouch = true;
 					}
 					if (!Game.StopFlag) {
-						ClassTool.UpdateButton ((int)rightWorld.X, (int)rightWorld.Y, RightIsTouch, gamePadData, RightWasTouch);
+						ClassTool.UpdateButton ((int)rightWorld.X, (int)rightWorld.Y, RightIsTouch, gamePadData, RightWasTouch, 1);
 					}
 				}
 			}
@@ -1834,7 +1834,7 @@ namespace PuzzleGameDemo
 			}
 			if (!Game.StopFlag && RightIsTouch == false && (int)rightWorld.X!=0) {
 
-				ClassTool.UpdateButton ((int)rightWorld.X, (int)rightWorld.Y, RightIsTouch, gamePadData,RightWasTouch);
+				ClassTool.UpdateButton ((int)rightWorld.X, (int)rightWorld.Y, RightIsTouch, gamePadData,RightWasTouch, 1);
 			}
 
 			

@@ -172,9 +172,10 @@ namespace PuzzleGameDemo
 		/// One frame of input for the buttons of the current scene. A touch that comes down inside
 		/// a button presses it. A Normal button fires when the touch is lifted inside it. A Flick
 		/// button follows the touch from its press point and fires when the touch is lifted
-		/// anywhere, then clears startPos.
+		/// anywhere, then clears startPos. finger tells the caller's touches apart: a pressed
+		/// button is moved and released only by the finger that pressed it.
 		/// </summary>
-		public static void UpdateButton(int x, int y, bool isTouch, GamePadData pad, bool wasTouch)
+		public static void UpdateButton(int x, int y, bool isTouch, GamePadData pad, bool wasTouch, int finger = 0)
 		{
 			Node scene = Director.Instance.CurrentScene;
 			Vector2 touch = new Vector2(x, y);
@@ -186,15 +187,16 @@ namespace PuzzleGameDemo
 				if (isTouch && !wasTouch) {
 					if (inside && button.Enable) {
 						button.Pressed = true;
+						button.finger = finger;
 						button.startPos = touch;
 						button.endPos = touch;
 					}
 				} else if (isTouch) {
-					if (button.Pressed && button.Type == ButtonType.Flick) {
+					if (button.Pressed && button.finger == finger && button.Type == ButtonType.Flick) {
 						button.endPos = touch;
 						button.power++;
 					}
-				} else if (wasTouch && button.Pressed) {
+				} else if (wasTouch && button.Pressed && button.finger == finger) {
 					button.Pressed = false;
 					if (button.Type == ButtonType.Flick) {
 						button.Action(button.index);
@@ -292,6 +294,7 @@ namespace PuzzleGameDemo
 		public float w;
 		public float h;
 		public int index;
+		public int finger;
 		public float power;
 		public Vector2 startPos;
 		public Vector2 endPos;
