@@ -16,6 +16,23 @@ namespace PuzzleGameDemo.Tests
 		public const string SaveFile = "/Documents/data2.dat";
 
 		/// <summary>
+		/// Keeps the player's save as it is before the first test, and when the run ends puts it
+		/// back, or leaves none where there was none.
+		/// </summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void KeepThePlayersSave()
+		{
+			byte[] save = File.Exists(SaveFile) ? File.ReadAllBytes(SaveFile) : null;
+			System.AppDomain.CurrentDomain.ProcessExit += (sender, e) => {
+				if (save != null) {
+					File.WriteAllBytes(SaveFile, save);
+				} else if (File.Exists(SaveFile)) {
+					File.Delete(SaveFile);
+				}
+			};
+		}
+
+		/// <summary>
 		/// A first start on an empty save.
 		/// </summary>
 		public static void NewGame()

@@ -17,10 +17,10 @@ namespace PuzzleGameDemo.Tests
 			GameHost.TapWorld(608, 160);
 			GameHost.Tap(427, 388);
 			Assert.IsType<Sample.MyStore>(UISystem.CurrentScene);
-			GameHost.Tap(297, 488);
+			GameHost.Tap(297, 432);
 			Assert.Empty(UISystem.Dialogs);
 			GameHost.Tap(68, 145);
-			GameHost.Tap(297, 488);
+			GameHost.Tap(297, 432);
 		}
 
 		static string MessageText()
@@ -37,7 +37,7 @@ namespace PuzzleGameDemo.Tests
 			Assert.False(Game.data.fullVersion);
 			GameHost.Tap(319, 261);
 			Assert.Empty(UISystem.Dialogs);
-			GameHost.Tap(663, 488);
+			GameHost.Tap(663, 432);
 			Assert.False(AppMain.pheMode);
 			GameHost.TapWorld(352, 160);
 			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
@@ -52,7 +52,7 @@ namespace PuzzleGameDemo.Tests
 			Assert.StartsWith("You purchased", MessageText());
 			Assert.True(Game.data.fullVersion);
 			GameHost.Tap(319, 261);
-			GameHost.Tap(663, 488);
+			GameHost.Tap(663, 432);
 			GameHost.Start();
 			Assert.True(Game.data.fullVersion);
 			GameHost.TapWorld(352, 160);

@@ -18,8 +18,6 @@ namespace Sample
 		private Sce.PlayStation.HighLevel.UI.Label Label_4;
 		private Sce.PlayStation.HighLevel.UI.Button Button_1;
 		private Sce.PlayStation.HighLevel.UI.Button Button_2;
-		
-		private Sce.PlayStation.HighLevel.UI.LayoutOrientation _currentLayoutOrientation;
 
 		private IList<InAppPurchaseProduct> products;
 		private List<MyStoreItem> items = new List<MyStoreItem>();
@@ -108,16 +106,15 @@ namespace Sample
 					items[i].SetPosition(37f, 100f + i * 88f);
 				}
 				
-				Button_1.SetPosition(190f, 460f);
+				Button_1.SetPosition(190f, 404f);
 				Button_1.SetSize(214f, 56f);
 				Button_1.Visible = true;
 				
-				Button_2.SetPosition(556f, 460f);
+				Button_2.SetPosition(556f, 404f);
 				Button_2.SetSize(214f, 56f);
 				Button_2.Visible = true;
 				break;
 			}
-			_currentLayoutOrientation = orientation;
 		}
 		
 		public void UpdateLanguage()
