@@ -138,8 +138,14 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 
 		public void Update()
 		{
-			foreach (DSchedulerFunc func in Scheduler.Instance.Entries.ToArray()) {
-				func(FrameTime);
+			foreach (KeyValuePair<Node, DSchedulerFunc> entry in Scheduler.Instance.Entries.ToArray()) {
+				Node root = entry.Key;
+				while (root.Parent != null) {
+					root = root.Parent;
+				}
+				if (root == CurrentScene) {
+					entry.Value(FrameTime);
+				}
 			}
 			foreach (ActionBase action in Actions.ToArray()) {
 				if (Actions.Contains(action)) {
@@ -172,14 +178,15 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 	{
 		public static Scheduler Instance = new Scheduler();
 
-		internal List<DSchedulerFunc> Entries = new List<DSchedulerFunc>();
+		internal List<KeyValuePair<Node, DSchedulerFunc>> Entries = new List<KeyValuePair<Node, DSchedulerFunc>>();
 
 		/// <summary>
-		/// The entry is called on every Director.Update, whatever scene is current.
+		/// The entry is called on every Director.Update while its target is in the current scene;
+		/// off stage it is paused.
 		/// </summary>
 		public void Schedule(Node target, DSchedulerFunc func, float interval, bool paused, int priority = 0)
 		{
-			Entries.Add(func);
+			Entries.Add(new KeyValuePair<Node, DSchedulerFunc>(target, func));
 		}
 	}
 

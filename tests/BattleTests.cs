@@ -54,6 +54,25 @@ namespace PuzzleGameDemo.Tests
 		}
 
 		[Fact]
+		public void ShotsWithNoFiringUnitDamageWhatTheyHit()
+		{
+			GameHost.StartBattle(0);
+			GameHost.Frames(100);
+			Crystal target = Board.amy[1].tagetCrystal;
+			int life = target.life;
+			Vector4 white = ClassTool.Color(255, 255, 255, 255);
+			Board.ShotManager.AddParticleShot(target.pos, Vector2.Zero, white, 1, target);
+			GameHost.Frame();
+			Board.ShotManager.AddParticleGatling(target.pos, Vector2.Zero, white, 1, target);
+			GameHost.Frame();
+			Board.ShotManager.AddParticleBom(target.pos, Vector2.Zero, white, 1, target);
+			GameHost.Frame();
+			int armor = target.Ship.Armor;
+			// The gatling's 9 is no more than the armour, so it takes off 1.
+			Assert.Equal(life - (50 - armor) - 1 - (43 - armor) - (12 - armor), target.life);
+		}
+
+		[Fact]
 		public void VictoryTakesTheStageScoresSavesAndShowsTheResultOnTheMap()
 		{
 			GameHost.StartBattle(2);

@@ -20,10 +20,11 @@ namespace PuzzleGameDemo.Tests
 		}
 
 		[Fact]
-		public void MapShowsTwentyStagesAndThePointsOfAnEmptySave()
+		public void MapShowsTwentyStagesEachWithOneTintLoopAndThePointsOfAnEmptySave()
 		{
 			GameHost.NewGameOnMap();
 			Assert.Equal(20, Map.Stages.Count(s => s.Sprite.Visible));
+			Assert.All(Map.Stages, s => Assert.Single(Director.Instance.Actions, a => a.Target == s.Sprite));
 			Assert.Equal("POINT:1000", Map.ScoreLabel.Text);
 			GameHost.TapWorld(864, 64);
 			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.ShopScene);

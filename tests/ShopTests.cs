@@ -106,10 +106,14 @@ namespace PuzzleGameDemo.Tests
 		}
 
 		[Fact]
-		public void ATrialUnitOffersTheStore()
+		public void ATrialUnitOffersTheStoreAlsoWhenTheCatalogueOpensAgain()
 		{
 			StartShop();
 			ShowInCatalogue(4);
+			Assert.Contains("GO STORE", Labels());
+			GameHost.TapWorld(Game.ButtonNo, 64);
+			GameHost.TapWorld(Game.ButtonYes, 64);
+			Assert.Same(Shop.BuyItems[4], Shop.SelectedItem);
 			Assert.Contains("GO STORE", Labels());
 			GameHost.TapWorld(Game.ButtonYes, 64);
 			Assert.True(AppMain.pheMode);

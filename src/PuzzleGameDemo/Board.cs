@@ -1590,9 +1590,10 @@ namespace PuzzleGameDemo
 							c.RandomizeType (1, n);
 							switch (c.Ship.Tai) {
 							case 0:
-								c.pos = player.pos+new Vector2(600,0)+RandomExtensions.NextVector2Variable(Game.Instance.Random);
+								c.pos = RandomExtensions.NextVector2Variable(Game.Instance.Random);
 								c.pos.X=c.pos.X*200;
 								c.pos.Y=c.pos.Y*200;
+								c.pos += player.pos+new Vector2(600,0);
 								break;
 							case 1:
 								c.pos = player.pos + shim.AddArrow (400) + RandomExtensions.NextVector2Variable(Game.Instance.Random)*7;

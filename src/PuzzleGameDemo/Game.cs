@@ -202,7 +202,7 @@ namespace PuzzleGameDemo
 			Scheduler.Instance.Schedule(TitleScene, new DSchedulerFunc(TickTitle),0,false,0);
 			Scheduler.Instance.Schedule(GameScene, new DSchedulerFunc(TickGame),0,false,0);
 			Scheduler.Instance.Schedule(ShopScene, new DSchedulerFunc(TickShop),0,false,0);
-			Scheduler.Instance.Schedule(TitleScene, new DSchedulerFunc(TickMap),0,false,0);
+			Scheduler.Instance.Schedule(MapScene, new DSchedulerFunc(TickMap),0,false,0);
 			try{
 				Load();
 				PuzzleGameDemo.Shop.MyShipList = data.MyShipList;

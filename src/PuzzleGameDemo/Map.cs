@@ -40,8 +40,7 @@ namespace PuzzleGameDemo
         public Stage SelectStage;
 
         /// <summary>
-        /// The setter ignores the assigned value; it only builds a list from the current stages and
-        /// then discards it.
+        /// The setter copies Seisan and Type of each entry into the stage of the same index.
         /// </summary>
         public static List<StageData> StageDatas {
 
@@ -57,13 +56,11 @@ namespace PuzzleGameDemo
 				return r;
 			}
             set {
-				List<StageData> r = new List<StageData>();
-				foreach (Stage ch in Stages){
-					StageData d = new StageData(){
-						Seisan = ch.Seisan,
-						Type = ch.Type
-					};
-					r.Add(d);
+				int i = 0;
+				foreach (StageData d in value){
+					Stages[i].Seisan = d.Seisan;
+					Stages[i].Type = d.Type;
+					i++;
 				}
             }
         }

@@ -401,12 +401,12 @@ namespace PuzzleGameDemo
                         if (AttackCount >= 30)
                         {
 
-                            if (AttackCount % 20 == 0)
+                            if (AttackCount % 20 == 0 || AttackCount == 30)
                             {
                                 ClassTool.SoundSystem.Instance.Play("se_ray.wav");
-                                // Every 20 frames picks an angle offset of -1, 0 or +1 times pi/5
-                                // from facing. Example: count 40 gives (2 % 3) - 1 = 1, i.e.
-                                // +pi/5.
+                                // At the first beam and every 20 frames picks an angle offset of
+                                // -1, 0 or +1 times pi/5 from facing. Example: count 40 gives
+                                // (2 % 3) - 1 = 1, i.e. +pi/5.
                                 tpoint = ClassTool.AddArrow(crystal.r + (((AttackCount / 20) %3) - 1) * ClassTool.pi / 5, 1);
 
 

@@ -471,6 +471,7 @@ namespace PuzzleGameDemo
 		public void buttonBuy(int index)
 		{
 			BuyMode = true;
+			oldSelectedItem = null;
 			SetButton();
 		}
 
@@ -857,10 +858,10 @@ namespace PuzzleGameDemo
 				if (Scroll < 0) {
 					Scroll = 0;
 				}
-				// Clamps so the last entry can be centred; with 14 entries the maximum is 14 * 256
-				// - 128 = 3456.
-				if (Scroll > BuyItems.Count * 256 - 128) {
-					Scroll = BuyItems.Count * 256 - 128;
+				// Clamps so the last entry can be centred; with 14 entries the maximum is 13 * 256
+				// = 3328.
+				if (Scroll > (BuyItems.Count - 1) * 256) {
+					Scroll = (BuyItems.Count - 1) * 256;
 				}
 				AddScroll *= 0.99f;
 			}

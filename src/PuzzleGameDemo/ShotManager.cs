@@ -118,25 +118,25 @@ namespace PuzzleGameDemo
 				{
 					// Any hit ends the shot this frame, whatever its burst kind.
 					p.time = p.lifetime;
+					// A shot spawned through the overloads without a firing unit hits at level 0.
+					int level = p.meCrystal != null ? p.meCrystal.Level : 0;
 
 					switch (p.burst){
 					case 0:	//赤小爆発
 						Game.Instance.Board.ParticleEffectsManager.AddParticlesBurst (7, p.position, Vector2.UnitY * 0, ClassTool.Color (255, 155, 55, 128), 5f, 2f);
 						ClassTool.SoundSystem.Instance.Play("se_expl.wav");
 						// From here on, damage grows with the firing unit's level through integer
-						// division; for example level 30 gives -50 - 15 = -65. These cases read
-						// p.meCrystal, so shots spawned through the overloads without a firing
-						// unit depend on it being set.
-						cry.AddLife(-50-p.meCrystal.Level/2, p.velocity, p.meCrystal);
+						// division; for example level 30 gives -50 - 15 = -65.
+						cry.AddLife(-50-level/2, p.velocity, p.meCrystal);
 						break;
 					case 1: //エネルギー弾ヒット
 						Game.Instance.Board.ParticleEffectsManager.AddParticlesBurst (2, p.position, Vector2.UnitY * 0, ClassTool.Color (255, 40, 55, 128), 3f, 1f);
-						cry.AddLife(-8-p.meCrystal.Level/7, p.velocity, p.meCrystal);
+						cry.AddLife(-8-level/7, p.velocity, p.meCrystal);
 						break;
 					case 2: //新赤爆発
 						AddParticleBomEf(p.position, Vector2.UnitY * 0, ClassTool.Color(255, 255, 255, 255),2.5f);
 						ClassTool.SoundSystem.Instance.Play("bom35.wav");
-						cry.AddLife(-43-p.meCrystal.Level/5, p.velocity, p.meCrystal);
+						cry.AddLife(-43-level/5, p.velocity, p.meCrystal);
 						// Splash: besides the unit that was hit, every living unit within 16 units
 						// takes 12 more damage, including that unit itself and units on the
 						// firer's side.
@@ -158,12 +158,12 @@ namespace PuzzleGameDemo
 					case 4:
 						Game.Instance.Board.ParticleEffectsManager.AddParticlesBurst (7, p.position, Vector2.UnitY * 0, ClassTool.Color (155, 105, 255, 128), 4f, 1f);
 						ClassTool.SoundSystem.Instance.Play("se_expl.wav");
-						cry.AddLife(-9-p.meCrystal.Level/10, p.velocity, p.meCrystal);
+						cry.AddLife(-9-level/10, p.velocity, p.meCrystal);
 						break;
 					case 5:
 						AddParticleFlash(p.position, Vector2.UnitY * 0, ClassTool.Color(200, 200, 200, 255),5f);
 						ClassTool.SoundSystem.Instance.Play("se_expl.wav");
-						cry.AddLife(-40-p.meCrystal.Level/4, p.velocity, p.meCrystal);
+						cry.AddLife(-40-level/4, p.velocity, p.meCrystal);
 						break;
 					case 6:
 						AddParticleFlash(p.position, Vector2.UnitY * 0, ClassTool.Color(200, 200, 250, 255),8f);
@@ -173,16 +173,16 @@ namespace PuzzleGameDemo
 					case 7:	//ミサイルシャワー
 						AddParticleStageEf(p.position, Vector2.UnitY * 0, ClassTool.Color(200, 200, 200, 255),6f);
 						ClassTool.SoundSystem.Instance.Play("se_expl.wav");
-						cry.AddLife(-80-p.meCrystal.Level/2, p.velocity, p.meCrystal);
+						cry.AddLife(-80-level/2, p.velocity, p.meCrystal);
 						break;
 					case 8: //青赤
 						Game.Instance.Board.ParticleEffectsManager.AddParticlesBurst (7, p.position, Vector2.UnitY * 0, ClassTool.Color (155, 155, 255, 228), 10f, 2f);
 						ClassTool.SoundSystem.Instance.Play("se_expl.wav");
-						cry.AddLife(-70-p.meCrystal.Level/4, p.velocity, p.meCrystal);
+						cry.AddLife(-70-level/4, p.velocity, p.meCrystal);
 						break;
 					case 9: //エネルギー上位
 						Game.Instance.Board.ParticleEffectsManager.AddParticlesBurst (2, p.position, Vector2.UnitY * 0, ClassTool.Color (255, 155, 55, 128), 3f, 2f);
-						cry.AddLife(-11-p.meCrystal.Level/8, p.velocity, p.meCrystal);
+						cry.AddLife(-11-level/8, p.velocity, p.meCrystal);
 						break;
 					case 10: //風車
 						AddParticleStageEf(p.position, Vector2.UnitY * 0, ClassTool.Color(200, 200, 200, 255),20f);
@@ -197,7 +197,7 @@ namespace PuzzleGameDemo
 								// The blast radius grows with the firer's level, for example 128 +
 								// 20 = 148 at level 20, and it reaches every living unit, whatever
 								// its side.
-								if (vec.Length()<128+p.meCrystal.Level) v.AddLife(-3000, p.velocity, p.meCrystal);
+								if (vec.Length()<128+level) v.AddLife(-3000, p.velocity, p.meCrystal);
 							}
 						}
 						break;
@@ -563,8 +563,7 @@ namespace PuzzleGameDemo
 			Vector4 color,
 			float scale_multiplier,
 			Crystal crystal) {
-			// Overload with no firing unit. A hit with burst 0 reads the firing unit's Level, so
-			// this path needs meCrystal to be non-null when a hit happens.
+			// Overload with no firing unit; its hits count as level 0.
 			AddParticleShot(position, velocity, color, scale_multiplier, crystal, null);
 		}
 		
@@ -1205,7 +1204,7 @@ namespace PuzzleGameDemo
 			p.size_delta = new Vector2(-0.6f);
 			p.gravity = 0.0001f;
 			// Boost uses burst 7, so it hits like a torpedo, but it never sets meCrystal. A hit
-			// therefore reads the level of a firing unit that is null unless Init sets one.
+			// therefore counts as level 0.
 			p.burst = 7;
 			p.tile = 44;
 			

@@ -191,8 +191,9 @@ namespace PuzzleGameDemo
 			Sequence actionseq = new Sequence();
 			actionseq.Add(ac);
 			actionseq.Add(ad);
-			// Loops between the owner tint and white, 0.5 s each way.
+			// Loops between the owner tint and white, 0.5 s each way, in place of the last loop.
 			RepeatForever action = new RepeatForever() { InnerAction = actionseq };
+			Sprite.StopAllActions();
 			Sprite.RunAction(action);
 			SetTile(0);
 		}

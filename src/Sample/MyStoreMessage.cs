@@ -62,7 +62,7 @@ namespace Sample
 				Label_1.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.Top|Sce.PlayStation.HighLevel.UI.Anchors.Height|Sce.PlayStation.HighLevel.UI.Anchors.Left|Sce.PlayStation.HighLevel.UI.Anchors.Width;
 				Label_1.Visible = true;
 				
-				Button_1.SetPosition(286f, 360f);
+				Button_1.SetPosition(53f, 360f);
 				Button_1.SetSize(214f, 56f);
 				Button_1.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.Top|Sce.PlayStation.HighLevel.UI.Anchors.Height|Sce.PlayStation.HighLevel.UI.Anchors.Left|Sce.PlayStation.HighLevel.UI.Anchors.Width;
 				Button_1.Visible = true;
