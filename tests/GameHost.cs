@@ -68,7 +68,7 @@ namespace PuzzleGameDemo.Tests
 		/// </summary>
 		public static void Start()
 		{
-			AppMain.pheMode = false;
+			AppMain.storeMode = false;
 			AppMain.scoreMode = false;
 			AppMain.InitializeG();
 			AppMain.InitializeTitle();

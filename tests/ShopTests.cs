@@ -116,7 +116,7 @@ namespace PuzzleGameDemo.Tests
 			Assert.Same(Shop.BuyItems[4], Shop.SelectedItem);
 			Assert.Contains("GO STORE", Labels());
 			GameHost.TapWorld(Game.ButtonYes, 64);
-			Assert.True(AppMain.pheMode);
+			Assert.True(AppMain.storeMode);
 		}
 
 		[Fact]

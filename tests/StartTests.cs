@@ -14,7 +14,7 @@ namespace PuzzleGameDemo.Tests
 		public void StartCountsTheLoadingDownAndShowsTheTitleWithItsFiveButtons()
 		{
 			GameHost.ClearSave();
-			AppMain.pheMode = AppMain.scoreMode = false;
+			AppMain.storeMode = AppMain.scoreMode = false;
 			AppMain.InitializeG();
 			AppMain.InitializeTitle();
 			List<string> shown = new List<string>();

@@ -38,7 +38,7 @@ namespace PuzzleGameDemo.Tests
 			GameHost.Tap(319, 261);
 			Assert.Empty(UISystem.Dialogs);
 			GameHost.Tap(663, 432);
-			Assert.False(AppMain.pheMode);
+			Assert.False(AppMain.storeMode);
 			GameHost.TapWorld(352, 160);
 			GameHost.RunUntil(() => Director.Instance.CurrentScene == Game.Instance.MapScene);
 		}

@@ -32,7 +32,7 @@ namespace PuzzleGameDemo.Tests
 		{
 			GameHost.NewGame();
 			GameHost.TapWorld(608, 160);
-			Assert.True(AppMain.pheMode);
+			Assert.True(AppMain.storeMode);
 			Assert.IsType<Sample.MyApp>(UISystem.CurrentScene);
 		}
 

@@ -22,7 +22,7 @@ namespace PuzzleGameDemo
 
 		static GraphicsContext graphics;
 		static Sample.MyApp app;
-		public static bool pheMode = false;
+		public static bool storeMode = false;
 		public static bool scoreMode = false;
 		public static ImageRect rectScreen;
 		public static float aspect;
@@ -30,7 +30,7 @@ namespace PuzzleGameDemo
 		public static float fitScreenRight;
 		public const string BaseDir = "/Application";
 
-		private static bool oldPheMode = false;
+		private static bool oldStoreMode = false;
 
 		public static void Main (string[] args)
 		{
@@ -117,7 +117,7 @@ namespace PuzzleGameDemo
 		{
 			// While either UI mode is on, the director is not updated, so the game scenes stay
 			// frozen and only the UI gets touches.
-			if (!pheMode && !scoreMode) {
+			if (!storeMode && !scoreMode) {
 				Director.Instance.Update ();
 				return;
 			} else {
@@ -138,9 +138,9 @@ namespace PuzzleGameDemo
 		/* 描画ロジック部分 */
 		public static void Render ()
 		{
-			oldPheMode = pheMode;
+			oldStoreMode = storeMode;
 
-			if (!pheMode && !scoreMode) {
+			if (!storeMode && !scoreMode) {
 				RenderSub ();
 				return;
 			} else {

@@ -262,7 +262,7 @@ namespace PuzzleGameDemo
 			ClassTool.AddButton(TitleScene,224,160,64,64,new delegateButton(buttonHelp),0,0,0,UIFontMap,msg[59,Lang],GamePadButtons.Select);
 			ClassTool.AddButton(TitleScene,352,160,64,64,new delegateButton(buttonMap),0,0,0,UIFontMap,msg[15,Lang],GamePadButtons.Start | GamePadButtons.Circle);
 			ClassTool.AddButton(TitleScene,480,160,64,64,new delegateButton(buttonHard),0,0,0,UIFontMap,msg[52,Lang],GamePadButtons.Select);
-			ClassTool.AddButton(TitleScene,608,160,64,64,new delegateButton(buttonPhe),0,0,0,UIFontMap,msg[68,Lang],GamePadButtons.Select);
+			ClassTool.AddButton(TitleScene,608,160,64,64,new delegateButton(buttonStore),0,0,0,UIFontMap,msg[68,Lang],GamePadButtons.Select);
 			ClassTool.AddButton(TitleScene,736,160,64,64,new delegateButton(buttonMoreGame),0,0,0,UIFontMap,msg[55,Lang],GamePadButtons.Select);
 			StopFlag = false;
 		}
@@ -288,8 +288,8 @@ namespace PuzzleGameDemo
 			help = false;
 			StartGame();
 		}
-		public void buttonPhe(int dt){
-			AppMain.pheMode = true;
+		public void buttonStore(int dt){
+			AppMain.storeMode = true;
 		}
 		public void buttonScore(int dt){
 			AppMain.scoreMode = true;

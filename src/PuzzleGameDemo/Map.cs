@@ -399,10 +399,10 @@ namespace PuzzleGameDemo
 		}
 
 
-		public void buttonPhe(int dt)
+		public void buttonStore(int dt)
 		{
 			
-			AppMain.pheMode = true;
+			AppMain.storeMode = true;
 		}
 
 		public void ShowMessage(string s)
@@ -539,7 +539,7 @@ namespace PuzzleGameDemo
 						
 						ShowMessage(Game.msg[7,Game.Lang]);
 						ClassTool.ClearButton(this);
-						ClassTool.AddButton(this, Game.ButtonYes, 160, 64, 64, buttonPhe, 0, 0, 0, Game.UIFontMap, Game.msg[9,Game.Lang], GamePadButtons.Circle);
+						ClassTool.AddButton(this, Game.ButtonYes, 160, 64, 64, buttonStore, 0, 0, 0, Game.UIFontMap, Game.msg[9,Game.Lang], GamePadButtons.Circle);
 						ClassTool.AddButton(this, Game.ButtonNo, 160, 64, 64, buttonMessageOk, 0, 0, 0, Game.UIFontMap, Game.msg[3,Game.Lang], GamePadButtons.Triangle);
 						return;
 					}

@@ -396,7 +396,7 @@ namespace PuzzleGameDemo
 				Background2.Visible = true;
 				if (SelectedItem != null) {
 					if (SelectedItem.Ship.TrialLock && !Game.data.fullVersion) {
-						ClassTool.AddButton(this, Game.ButtonYes, 64, 64,  64, buttonPhe, 0, 0, 0, Game.UIFontMap, Game.msg[9,Game.Lang], GamePadButtons.Circle);
+						ClassTool.AddButton(this, Game.ButtonYes, 64, 64,  64, buttonStore, 0, 0, 0, Game.UIFontMap, Game.msg[9,Game.Lang], GamePadButtons.Circle);
 					} else if (SelectedItem.Ship.Lock) {
 						if (!Game.vs) {
 							ClassTool.AddButton(this, (Game.ButtonYes+Game.ButtonNo)/2, 64, 64,  64, buttonOk, 0, 0, 0, Game.UIFontMap, Game.msg[12,Game.Lang], GamePadButtons.Circle);
@@ -559,9 +559,9 @@ namespace PuzzleGameDemo
 			}
 		}
 
-		public void buttonPhe(int dt)
+		public void buttonStore(int dt)
 		{
-			AppMain.pheMode = true;
+			AppMain.storeMode = true;
 			SetButton();
 		}
 		

@@ -185,7 +185,7 @@ namespace Sample
 		private void onBack(object sender, TouchEventArgs e)
 		{
 			UISystem.PopScene();
-			AppMain.pheMode = false;
+			AppMain.storeMode = false;
 		}
 	}
 }
