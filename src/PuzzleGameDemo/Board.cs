@@ -29,7 +29,7 @@ namespace PuzzleGameDemo
 		/// value / 16.
 		/// </summary>
 		public const int MAP_PATTERN = 16;
-		private const string SAVE_FILE = "/Application/assets/map";
+		private const string MAP_FILE = "/Application/assets/map";
 
 		public static int CommonCount = 0;
 
@@ -631,7 +631,7 @@ namespace PuzzleGameDemo
 		/// integer, throws an exception.
 		/// </summary>
 		public void MapLoad(){
-			string filename = SAVE_FILE + Game.Instance.Map.SelectStage.No.ToString() + ".csv";
+			string filename = MAP_FILE + Game.Instance.Map.SelectStage.No.ToString() + ".csv";
 			using (var sr = new System.IO.StreamReader(filename,
 			                                           System.Text.Encoding.UTF8))
 			{
