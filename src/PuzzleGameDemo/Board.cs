@@ -228,7 +228,7 @@ namespace PuzzleGameDemo
 
 			// Kane is the unit's cost in resources. CLoad subtracts it from Gold, and buttons are
 			// disabled while Gold is below it.
-			Ship = new Ship[21];
+			Ship = new Ship[Game.MAX_SHIP_COUNT];
 			Ship [0] = new Ship ();
 			Ship [0].Kane = 5;
 			Ship [0].Trun = 1f/2;

@@ -123,7 +123,7 @@ namespace PuzzleGameDemo
             {
                 List<StageData> m = new List<StageData>();
                 m.Clear();
-                for (int i = 0; i < 20; i++)
+                for (int i = 0; i < Game.STAGE_COUNT; i++)
                 {
                     StageData n = new StageData();
                     n.Seisan = Seisan[i];
@@ -136,7 +136,7 @@ namespace PuzzleGameDemo
             {
                 List<StageData> m = value;
                 // The setter needs at least 20 entries and copies only Seisan and Type from each.
-                for (int i = 0; i < 20; i++)
+                for (int i = 0; i < Game.STAGE_COUNT; i++)
                 {
                     Seisan[i] = m[i].Seisan;
                     Type[i] = m[i].Type;
@@ -154,12 +154,12 @@ namespace PuzzleGameDemo
             No = new int[6];
             LeftNo = new int[6];
             RightNo = new int[6];
-            Lock = new bool[21];
-            Info = new bool[10];
-            Seisan = new int[20];
-            Type = new int[20];
+            Lock = new bool[Game.MAX_SHIP_COUNT];
+            Info = new bool[Game.MAX_INFO_COUNT];
+            Seisan = new int[Game.STAGE_COUNT];
+            Type = new int[Game.STAGE_COUNT];
 
-            Level = new int[21];
+            Level = new int[Game.MAX_SHIP_COUNT];
             // Levels start at 1, not 0, for all 21 entries.
             for (int i = 0; i < Level.Length; i++)
             {
@@ -179,7 +179,7 @@ namespace PuzzleGameDemo
             set
             {
                 Ship[] m = value;
-                for (int i = 0; i < 14; i++)
+                for (int i = 0; i < Game.SHIP_COUNT; i++)
                 {
                     this.Lock[i] = m[i].Lock;
                 }

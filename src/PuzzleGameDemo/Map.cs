@@ -113,7 +113,7 @@ namespace PuzzleGameDemo
 			Stages = new List<Stage>();
 			// Exactly 20 stages are created; Reset and Refresh both index 0 to 19 and depend on
 			// this count.
-			for(int i  =0 ; i < 20 ; i++){
+			for(int i  =0 ; i < Game.STAGE_COUNT ; i++){
 				var s = new Stage();
                 Stages.Add(s);
                 AddChild(s.Sprite);
@@ -169,7 +169,7 @@ namespace PuzzleGameDemo
 		/// </summary>
 		public static void Reset(){
 
-			for(int i = 0 ; i < 20 ; i++){
+			for(int i = 0 ; i < Game.STAGE_COUNT ; i++){
 				Stages[i].Type = 1;
 				Stages[i].MaxSeisan = i+1;
 				Stages[i].AddLife(i+1,0);
@@ -177,7 +177,7 @@ namespace PuzzleGameDemo
 				Stages[i].ScoreSabun = 0;
 			}
 			
-	        for(int i = 7 ; i < 20 ; i++){
+	        for(int i = 7 ; i < Game.STAGE_COUNT ; i++){
 			  Stages[i].Lock = true;
 			
 	        }

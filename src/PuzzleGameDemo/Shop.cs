@@ -136,7 +136,7 @@ namespace PuzzleGameDemo
 			
 			BuyItems = new List<Item>();
 
-			for (int i = 0; i < Board.Ship.Count() && i < 14; i++) {
+			for (int i = 0; i < Board.Ship.Count() && i < Game.SHIP_COUNT; i++) {
 				Item newItem = new Item(map);
 				newItem.Ship = Board.Ship[i];
 				newItem.buy = true;
@@ -163,7 +163,7 @@ namespace PuzzleGameDemo
 				item.Level = 1;
 			}
 			
-			for (int i = 0; i < Board.Ship.Count() && i < 14; i++)
+			for (int i = 0; i < Board.Ship.Count() && i < Game.SHIP_COUNT; i++)
 			{
 				// Each ship's Cost is taken from the price table, so later cost arithmetic reads
 				// Ship.Cost rather than Kane.
