@@ -15,10 +15,10 @@ namespace PuzzleGameDemo
 	/// </summary>
 	public class AppMain
 	{
-		public static Sce.PlayStation.HighLevel.GameEngine2D.Base.Camera2D title_camera;//タイトル画面で使用
-		public static Sce.PlayStation.HighLevel.GameEngine2D.Base.Camera2D game_camera;	//ゲーム画面で使用
-		public static Sce.PlayStation.HighLevel.GameEngine2D.Base.Camera2D shop_camera;	//ショップ画面で使用
-		public static Sce.PlayStation.HighLevel.GameEngine2D.Base.Camera2D map_camera;	//ゲーム画面で使用
+		public static Camera2D title_camera;//タイトル画面で使用
+		public static Camera2D game_camera;	//ゲーム画面で使用
+		public static Camera2D shop_camera;	//ショップ画面で使用
+		public static Camera2D map_camera;	//ゲーム画面で使用
 
 		static GraphicsContext graphics;
 		static Sample.MyApp app;

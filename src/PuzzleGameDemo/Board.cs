@@ -724,7 +724,6 @@ namespace PuzzleGameDemo
 			if(Game.SeFlag)
 				ClassTool.SoundSystem.Instance.Play ("kill.wav");
 			// ランダムで出現させる
-			int i = 0;
 			ClassTool.Rnd (ClassTool.wPi);
 			Crystal cp = null;
 				// ライフが0か。
@@ -810,7 +809,7 @@ namespace PuzzleGameDemo
 					}
 					amy [lr].tagetCrystal.r = Vector2.Zero.GetArrow(cp.acc);
 					cp.r = amy [lr].tagetCrystal.r;
-					amy [lr].Laser.Angle = amy [lr].tagetCrystal.r + (float)System.Math.PI;
+					amy [lr].Laser.Angle = amy [lr].tagetCrystal.r + MathHelper.Pi;
 					amy [lr].btnList [j].startPos = Vector2.Zero;
 				}
 			}
@@ -849,8 +848,6 @@ namespace PuzzleGameDemo
 			// Every unit launches from the position of its own base.
 			cp.pos = amy [lr].tagetCrystal.pos;
 	
-			i++;
-
 		}
 		public void buttonMap(int index)
 		{
@@ -1027,7 +1024,7 @@ namespace PuzzleGameDemo
 			player.pos.Y = amy [0].Laser.Position.Y;
 			amy [0].tagetCrystal = player;
 			amy [0].tagetCrystal.r = MathHelper.PiOver2;
-			amy [0].Laser.Angle = amy [0].tagetCrystal.r + (float)System.Math.PI;
+			amy [0].Laser.Angle = amy [0].tagetCrystal.r + MathHelper.Pi;
 
 			player = Crystals [1];
 			player.Ship = Ship[19].Clone ();
@@ -1049,7 +1046,7 @@ namespace PuzzleGameDemo
 
 			amy [1].tagetCrystal = player;
 			amy [1].tagetCrystal.r = MathHelper.Pi+MathHelper.PiOver2;
-			amy [1].Laser.Angle = amy [1].tagetCrystal.r + (float)System.Math.PI;
+			amy [1].Laser.Angle = amy [1].tagetCrystal.r + MathHelper.Pi;
 			Disp = Vector2.Zero;
 			BackDisp = Vector2.Zero;
 			IsTouch = false;
@@ -1117,7 +1114,7 @@ namespace PuzzleGameDemo
 						b = ClassTool.AddButton (ScissorNode, AppMain.fitScreenLeft+ButtonPos[j].X, 544 - ButtonPos[j].Y, 64, 64, buttonLoadLeft,
 					                         (k+2)%4, (k+2)/4, k,ButtonType.Flick,0, Game.UIFontMap, "" + Ship [Shop.LeftShipList[i].No].Kane,GamePadButtons.Cross);
 						b.SpriteButton.Angle = -MathHelper.Pi / 2;
-						((SpriteBase)b.SpriteButton).Color = ClassTool.Color(255,125,100,255);
+						b.SpriteButton.Color = ClassTool.Color(255,125,100,255);
 						b.NameLabel.Angle = -MathHelper.Pi / 2;
 						amy[0].btnList.Add (b);
 						j++;
@@ -1130,7 +1127,7 @@ namespace PuzzleGameDemo
 						b = ClassTool.AddButton (ScissorNode, AppMain.fitScreenRight-ButtonPos[j].X, ButtonPos[j].Y, 64, 64, buttonLoadRight,
 					                         (k+2)%4, (k+2)/4, k,ButtonType.Flick,0, Game.UIFontMap, "" + Ship [Shop.RightShipList[i].No].Kane,GamePadButtons.Cross);
 						b.SpriteButton.Angle = MathHelper.Pi / 2;
-						((SpriteBase)b.SpriteButton).Color = ClassTool.Color(100,155,255,255);
+						b.SpriteButton.Color = ClassTool.Color(100,155,255,255);
 
 						b.NameLabel.Angle = MathHelper.Pi / 2;
 						amy[1].btnList.Add (b);
@@ -1752,7 +1749,7 @@ namespace PuzzleGameDemo
 				y = 544 - (int)((t.Y + 0.5f) * 544);
 				if (x < 480) {
 					if(t.Status == TouchStatus.Move) {
-						leftWorld = new Vector2((float)x, (float)y);
+						leftWorld = new Vector2(x, y);
 						LeftIsTouch = true;
 					}
 					if (!Game.StopFlag) {
@@ -1761,7 +1758,7 @@ namespace PuzzleGameDemo
 					
 				} else {
 					if(t.Status == TouchStatus.Move) {
-						rightWorld = new Vector2((float)x, (float)y);
+						rightWorld = new Vector2(x, y);
 						RightIsTouch = true;
 					}
 					if (!Game.StopFlag) {
@@ -1781,7 +1778,7 @@ namespace PuzzleGameDemo
 						if ((amy [j].btnList [i].endPos - amy [j].btnList [i].startPos).Length () > (16)) {
 							float kp = Vector2.Zero.GetArrow (amy [j].btnList [i].endPos - amy [j].btnList [i].startPos);
 							amy [j].tagetCrystal.r += (amy [j].tagetCrystal.r.Sabun (kp)) / 10;
-							amy [j].Laser.Angle = amy [j].tagetCrystal.r + (float)System.Math.PI;
+							amy [j].Laser.Angle = amy [j].tagetCrystal.r + MathHelper.Pi;
 							amy [j].Power.Angle = amy [j].tagetCrystal.r - MathHelper.Pi / 2;
 							amy [j].Power.Visible = true;
 
@@ -1811,7 +1808,7 @@ namespace PuzzleGameDemo
 			}
 			if (!Game.vs) {
 				amy [1].tagetCrystal.r += (amy [1].tagetCrystal.r.Sabun (TagetR))/10;
-				amy [1].Laser.Angle = amy [1].tagetCrystal.r + (float)System.Math.PI;
+				amy [1].Laser.Angle = amy [1].tagetCrystal.r + MathHelper.Pi;
 				// Sentinel -1000 means the purchase is waiting for funds. After buying, the value
 				// drops to -1, which makes Think choose again. The countdown is floored at -100.
 				if (TagetWait == -1000) {

@@ -5,7 +5,6 @@ using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
-using DTween = global::Sce.PlayStation.HighLevel.GameEngine2D.DTween;
 using Math = global::Sce.PlayStation.HighLevel.GameEngine2D.Base.Math;
 
 namespace PuzzleGameDemo{
@@ -66,10 +65,10 @@ namespace PuzzleGameDemo{
 			LifeBarBack.TileIndex2D = new Vector2i(0, 1);
 			
 			var tint0 = new TintTo(ClassTool.Color(250,0,2,155), 0.1f) {
-				Tween = (t)=>global::Sce.PlayStation.Core.FMath.Sin(t*Math.Pi*0.5f),
+				Tween = (t)=>FMath.Sin(t*Math.Pi*0.5f),
 			};
 			var tint1 = new TintTo(ClassTool.Color(250,200,210,255), 0.5f) {
-				Tween = (t)=>global::Sce.PlayStation.Core.FMath.Sin(t*Math.Pi*0.5f),
+				Tween = (t)=>FMath.Sin(t*Math.Pi*0.5f),
 			};
 			var sequence = new Sequence();
 			sequence.Add(tint0);
@@ -462,7 +461,7 @@ namespace PuzzleGameDemo{
 		{
 			FallQueue++;
 		}
-		public global::Sce.PlayStation.Core.Vector4 GetTypeColor(){
+		public Vector4 GetTypeColor(){
 			switch(Type){
 				case 0:return ClassTool.Color(116,218,36,255);
 				case 1:return ClassTool.Color(60,109,221,255);

@@ -233,7 +233,7 @@ namespace PuzzleGameDemo
 			if(MusicFlag){
 				ClassTool.MusicSystem.Instance.PlayNoClobber("title.mp3");
 			}
-			byte color = (byte)(Sce.PlayStation.Core.FMath.Sin((float)xx / (float)600 * (float)3.14 * 2 ) * 128 + 128);
+			byte color = (byte)(FMath.Sin(xx / 600 * 3.14f * 2 ) * 128 + 128);
 			for( int i = 0; i < Light.Length; i++ ) {
 				Light[i].TileIndex2D = new Vector2i(0,i);
 				Light[i].Position = new Vector2(0, 156 - i * 128 + 96 );
@@ -255,7 +255,7 @@ namespace PuzzleGameDemo
 			TransitionDirectionalFade transition = new TransitionDirectionalFade(TitleScene);
 			transition.Duration = 2;
 			transition.Tween = new DTween((x) => {
-				return Sce.PlayStation.HighLevel.GameEngine2D.Base.Math.PowEaseOut(x, 3);
+				return DMath.PowEaseOut(x, 3);
 			});
 			director.ReplaceScene(transition);
 			ClassTool.ClearButton(TitleScene);
@@ -306,7 +306,7 @@ namespace PuzzleGameDemo
 			TransitionDirectionalFade transition = new TransitionDirectionalFade(GameScene);
 			transition.Duration = 1;
 			transition.Tween = new DTween((x) => {
-				return Sce.PlayStation.HighLevel.GameEngine2D.Base.Math.PowEaseOut(x, 1);
+				return DMath.PowEaseOut(x, 1);
 			});
 			director.ReplaceScene(transition);
 			Board.Refresh(0);
@@ -320,7 +320,7 @@ namespace PuzzleGameDemo
 			TransitionDirectionalFade transition = new TransitionDirectionalFade(ShopScene);
 			transition.Duration = 2;
 			transition.Tween = new DTween((x) => {
-				return Sce.PlayStation.HighLevel.GameEngine2D.Base.Math.PowEaseOut(x, 1);
+				return DMath.PowEaseOut(x, 1);
 			});
 			director.ReplaceScene(transition);
 			Shop.Refresh(0);
@@ -334,7 +334,7 @@ namespace PuzzleGameDemo
 			TransitionDirectionalFade transition = new TransitionDirectionalFade(MapScene);
 			transition.Duration = 2;
 			transition.Tween = new DTween((x) => {
-				return Sce.PlayStation.HighLevel.GameEngine2D.Base.Math.PowEaseOut(x, 1);
+				return DMath.PowEaseOut(x, 1);
 			});
 			director.ReplaceScene(transition);
 			Map.Refresh(0);

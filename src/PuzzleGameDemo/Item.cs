@@ -9,8 +9,6 @@ using Sce.PlayStation.HighLevel.JsonHelper;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Sce.PlayStation.HighLevel.UI;
-using s = System.Single;
-using V2 = Sce.PlayStation.Core.Vector2;
 
 namespace PuzzleGameDemo
 {
@@ -31,24 +29,24 @@ namespace PuzzleGameDemo
         public int ShuffleSteps;
         public Crystal lockonGear;
         public Ship Ship;
-        public s r;
+        public float r;
         public bool Shield;
         public int Amer;
-        public V2 pos;
-        public V2 acc;
+        public Vector2 pos;
+        public Vector2 acc;
         public int thinkCount;
         public int thinkPattern;
         public int Kane;
         public int interCount;
 		public bool buy;
         public int ShipNo;
-        public V2 goPos;
-        public V2 AttackPos;
+        public Vector2 goPos;
+        public Vector2 AttackPos;
         public bool Para;
         public bool KaihiFlag;
         public int interKaihi;
         public int No;
-        private s bteen;
+        private float bteen;
         public delegateAction action;
         public int Level;
 
@@ -69,7 +67,7 @@ namespace PuzzleGameDemo
 			
             LifeLabel = new Sce.PlayStation.HighLevel.GameEngine2D.Label();
             LifeLabel.FontMap = map;
-			LifeLabel.Position = new V2(100,100);
+			LifeLabel.Position = new Vector2(100,100);
 			LifeLabel.Color = ClassTool.Color(255,255,255,155);
 			LifeLabel.HeightScale = 1.0f;
 			Level = 1;
@@ -109,21 +107,19 @@ namespace PuzzleGameDemo
             LifeLabel.Text = life.ToString();
             LifeLabel.Color = ClassTool.Color(255,255,255,155);
             r = 0;
-            acc = V2.Zero;
+            acc = Vector2.Zero;
         }
 
         public void Tick()
         {
 
-            int subtype = this.SubType;
-            Sprite.TileIndex2D = new Vector2i(subtype / 7, subtype % 7); 
+            Sprite.TileIndex2D = new Vector2i(SubType / 7, SubType % 7); 
             interCount++;
         }
 
         public void SetType(int type,int subtype)
         {
 			SubType = subtype;
-			subtype = SubType;
             Sprite.TileIndex2D = new Vector2i(subtype / 7, subtype % 7); 
         }
 
@@ -134,7 +130,7 @@ namespace PuzzleGameDemo
             Sprite.Position += (goPos - Sprite.Position) / 10;
         }
 
-        public void GoMove(V2 go, s lm)
+        public void GoMove(Vector2 go, float lm)
         {
             // Subtracting twice the current velocity damps the steering so the piece settles
             // rather than overshooting; the result is then clamped to lm.

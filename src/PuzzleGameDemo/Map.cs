@@ -561,12 +561,12 @@ namespace PuzzleGameDemo
 						CrystalLockon.Visible = true;
 						CrystalLockon.Scale = new Vector2 ( 1.5f , 1.5f );
 						
-						var sc = new Sce.PlayStation.HighLevel.GameEngine2D.Sequence();
+						var sc = new Sequence();
 						
 						// The lock-on ring starts at 1.5 and halves over 0.7 s, then hides itself.
 						// The board switch happens straight away and does not wait for this.
-						sc.Add(new Sce.PlayStation.HighLevel.GameEngine2D.ScaleBy(new Vector2(0.5f , 0.5f ) , 0.7f));
-						sc.Add(new Sce.PlayStation.HighLevel.GameEngine2D.CallFunc(()=>{CrystalLockon.Visible = false;}));
+						sc.Add(new ScaleBy(new Vector2(0.5f , 0.5f ) , 0.7f));
+						sc.Add(new CallFunc(()=>{CrystalLockon.Visible = false;}));
 						CrystalLockon.RunAction(sc);
 						
 						Game.Instance.GoBoard(this);

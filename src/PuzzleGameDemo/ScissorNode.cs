@@ -22,7 +22,7 @@ namespace PuzzleGameDemo
 		//									height：何ピクセルの縦幅か0～実画面縦幅までで指定
 		public ScissorNode (int x, int y, int w, int h)
 		{
-			desired = new Sce.PlayStation.Core.Imaging.ImageRect (x, y, w, h);	//取り出したい描画エリアの生産
+			desired = new ImageRect (x, y, w, h);	//取り出したい描画エリアの生産
 			restore = desired;	//戻したい描画エリアも最初は同じにしておく
 		}
 

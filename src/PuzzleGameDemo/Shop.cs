@@ -785,7 +785,7 @@ namespace PuzzleGameDemo
 			if (!BuyMode) {
 				if (IsTouch && !WasTouch && item != null) {
 					Vector2 gridPos = GetPositionAtTileNear(item.Sprite.Position);
-					SelectedTile = GetTileNearAtTileNo((Vector2)gridPos);
+					SelectedTile = GetTileNearAtTileNo(gridPos);
 
 					SwapItem = null;
 					SelectedItem = null;

@@ -24,7 +24,7 @@ namespace PuzzleGameDemo
 		/// returns without doing anything, so new shots and effects are dropped rather than queued.
 		/// </summary>
 		int max_particles { get { return 268; } }
-		public ShotManager.VertexData[] VertexDataArray;
+		public VertexData[] VertexDataArray;
 		public SpriteList SpriteList;
 		private ScissorNode ScissorNode;
 
@@ -252,7 +252,7 @@ namespace PuzzleGameDemo
                 
 				// The sprite art points along +Y, so a quarter turn is taken off to line it up
 				// with the shot's heading.
-				p.st.Angle = p.rotation-(float)System.Math.PI / 2;
+				p.st.Angle = p.rotation-FMath.PI / 2;
 				// Board.Disp is subtracted to turn world positions into screen positions.
 				p.st.Position = p.position - Board.Disp; 
 				

@@ -64,7 +64,7 @@ namespace PuzzleGameDemo
 			
 			this.ScoreLabel = new Label();
 			this.ScoreLabel.Text = "0";
-			Sce.PlayStation.Core.Imaging.Font font = new Sce.PlayStation.Core.Imaging.Font("/Application/assets/b.ttf", 32, FontStyle.Regular);		
+			Font font = new Font("/Application/assets/b.ttf", 32, FontStyle.Regular);		
 			FontMap fontMap = new FontMap(font, 512);
 			this.ScoreLabel.FontMap = fontMap;
 			this.ScoreLabel.Position = new Vector2(100.0f, 100.0f);
