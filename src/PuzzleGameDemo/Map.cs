@@ -524,18 +524,18 @@ namespace PuzzleGameDemo
 			
 			
 			Vector2 position = Game.Instance.GameScene.Camera.NormalizedToWorld(pos);
-			var cry = GetStageAtPosition(position);
+			var stage = GetStageAtPosition(position);
 			
 
 			GamePadData padInput = new GamePadData(); 
 
 			// Acts only on the frame the touch goes down, not on every frame it is held.
 			if(IsTouch && (WasTouch == false)){
-				if( cry != null){
+				if( stage != null){
 					
 					// In the trial version the locked stages (index 7 and up, set in Reset) open a
 					// prompt instead of starting.
-					if( (Game.data.fullVersion == false)&&(cry.Lock == true)){
+					if( (Game.data.fullVersion == false)&&(stage.Lock == true)){
 						
 						ShowMessage(Game.msg[7,Game.Lang]);
 						ClassTool.ClearButton(this);
@@ -555,7 +555,7 @@ namespace PuzzleGameDemo
 					
 					
 					if(kesai){
-						SelectStage = cry;
+						SelectStage = stage;
 						CrystalLockon.Position = SelectStage.Sprite.Position;
 
 						CrystalLockon.Visible = true;

@@ -342,7 +342,7 @@ namespace PuzzleGameDemo
 			SetButton(true);
 		}
 
-		public void SetButton(bool flag)
+		public void SetButton(bool resetCatalogue)
 		{
 			int i = 0;
 			ClassTool.ClearButton(this);
@@ -402,15 +402,15 @@ namespace PuzzleGameDemo
 							ClassTool.AddButton(this, (Game.ButtonYes+Game.ButtonNo)/2, 64, 64,  64, buttonOk, 0, 0, 0, Game.UIFontMap, Game.msg[12,Game.Lang], GamePadButtons.Circle);
 						}
 					} else {
-						bool flag2= false;
+						bool alreadySet= false;
 						foreach (MyShip ship in LocalShipList)
 						{
 							if (ship != null && ship.No == SelectedItem.ShipNo) {
-								flag2 = true;
+								alreadySet = true;
 								break;
 							}
 						}
-						if (!flag2) {
+						if (!alreadySet) {
 							ClassTool.AddButton(this, Game.ButtonYes, 64, 64,  64, buttonOk, 0, 0, 0, Game.UIFontMap, Game.msg[17,Game.Lang], GamePadButtons.Circle);
 						}
 						// Raising a level costs base cost times the current level, so going from
@@ -425,9 +425,9 @@ namespace PuzzleGameDemo
 					ClassTool.AddButton(this, Game.ButtonYes, 64, 64,  64, buttonOk, 0, 0, 0, Game.UIFontMap, Game.msg[17,Game.Lang], GamePadButtons.Circle);
 				}
 				ClassTool.AddButton(this, Game.ButtonNo, 64, 64,  64, buttonCancel, 0, 0, 1, Game.UIFontMap, Game.msg[3,Game.Lang], GamePadButtons.Cross);
-				// When flag is false, the catalogue is not reset, so its scroll positions and
+				// When resetCatalogue is false, the catalogue is not reset, so its scroll positions and
 				// levels are kept while the buttons change.
-				if (flag) {
+				if (resetCatalogue) {
 					i = 0;
 					foreach (Item item in BuyItems)
 					{
