@@ -266,32 +266,32 @@ namespace PuzzleGameDemo
 			ClassTool.AddButton(TitleScene,736,160,64,64,new delegateButton(buttonMoreGame),0,0,0,UIFontMap,msg[55,Lang],GamePadButtons.Select);
 			StopFlag = false;
 		}
-		public void buttonMoreGame(int dt){
+		public void buttonMoreGame(int index){
 			Sce.PlayStation.Core.Environment.Shell.Action action = Sce.PlayStation.Core.Environment.Shell.Action.BrowserAction("http://games.example/psp.html");
 			Sce.PlayStation.Core.Environment.Shell.Execute(ref action);
 		}
-		public void buttonMap(int dt){
+		public void buttonMap(int index){
 			hard = false;
 			vs = false;
 			help = false;
 			StartMap();
 		}
-		public void buttonHelp(int dt){
+		public void buttonHelp(int index){
 			vs = false;
 			hard = true;
 			help = true;
 			StartGame();
 		}
-		public void buttonHard(int dt){
+		public void buttonHard(int index){
 			vs = true;
 			hard = true;
 			help = false;
 			StartGame();
 		}
-		public void buttonStore(int dt){
+		public void buttonStore(int index){
 			AppMain.storeMode = true;
 		}
-		public void buttonScore(int dt){
+		public void buttonScore(int index){
 			AppMain.scoreMode = true;
 			// Score
 			Sce.PlayStation.HighLevel.JsonHelper.JsonHelper.Initialize("YOUR_APP_ID");

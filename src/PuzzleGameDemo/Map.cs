@@ -349,7 +349,7 @@ namespace PuzzleGameDemo
             ClassTool.AddButton(this, Game.ButtonYes, 64, 64, 64, buttonPause, 0, 0, 0, Game.UIFontMap, Game.msg[18, Game.Lang], GamePadButtons.L);
 		}
 
-		public void buttonPause(int dt){
+		public void buttonPause(int index){
             ShowMessage(Game.msg[18,Game.Lang]);
             ClassTool.ClearButton(this);
 			ClassTool.AddButton(this, Game.ButtonYes, 160, 64, 64, buttonGiveup, 0, 0, 0, Game.UIFontMap, Game.msg[20,Game.Lang], GamePadButtons.R);
@@ -359,7 +359,7 @@ namespace PuzzleGameDemo
 		}
 		
 		
-		public void buttonGiveup(int dt){
+		public void buttonGiveup(int index){
             ShowMessage(Game.msg[21, Game.Lang]);
 
 			ClassTool.ClearButton(this);
@@ -367,12 +367,12 @@ namespace PuzzleGameDemo
 			ClassTool.AddButton(this, Game.ButtonNo, 160, 64, 64, buttonMessageOk, 0, 0, 0, Game.UIFontMap, Game.msg[3,Game.Lang], GamePadButtons.Triangle);
 		}
 		
-		public void buttonTitle(int dt)
+		public void buttonTitle(int index)
 		{
 			Game.Instance.GoTitle(this);
 		}
 		
-		public void buttonGiveupOk(int dt){
+		public void buttonGiveupOk(int index){
 			if(Game.SeFlag)ClassTool.SoundSystem.Instance.Play("noise_016.wav");
 			
 			// Giving up sets the score to 1000 and then resets the game state before returning to
@@ -387,7 +387,7 @@ namespace PuzzleGameDemo
 		
 
 		
-		public void buttonShop(int dt){
+		public void buttonShop(int index){
 			Game.Instance.GoShop(this);
 		}
 
@@ -399,7 +399,7 @@ namespace PuzzleGameDemo
 		}
 
 
-		public void buttonStore(int dt)
+		public void buttonStore(int index)
 		{
 			
 			AppMain.storeMode = true;

@@ -559,7 +559,7 @@ namespace PuzzleGameDemo
 			}
 		}
 
-		public void buttonStore(int dt)
+		public void buttonStore(int index)
 		{
 			AppMain.storeMode = true;
 			SetButton();
